@@ -1,0 +1,119 @@
+using Daldevel.RemoteDesktopManager.Managers;
+
+namespace Daldevel.RemoteDesktopManager.Business
+{
+    /// <summary>
+    /// FTP entry; its private key is in the entry's FTP settings.
+    /// </summary>
+    public partial class NativeFtpConnectionTypeDescriptor : ConnectionTypeDescriptor
+    {
+        public NativeFtpConnectionTypeDescriptor() : this(ConnectionType.NativeFtp)
+        {
+        }
+
+        protected NativeFtpConnectionTypeDescriptor(ConnectionType connectionType) : base(connectionType)
+        {
+        }
+
+        public override string Name => "FTP";
+
+        public override bool SupportPrivateKey => true;
+
+        public override DataPrivateKey GetPrivateKey(Connection connection)
+        {
+            var ftp = connection.Ftp;
+            return new DataPrivateKey
+            {
+                PrivateKeyConnectionID = connection.PrivateKeyConnectionID,
+                PrivateKeyType = ftp.PrivateKeyType,
+                PrivateKeyFileName = ftp.PrivateKeyFileName,
+                PrivateKeyData = ftp.PrivateKeyData,
+                PrivateKeyPassPhrase = ftp.PrivateKeyPassPhrase,
+                PrivateKeyPromptForPassPhrase = ftp.PrivateKeyPromptForPassPhrase
+            };
+        }
+
+        public override void SetPrivateKey(Connection connection, DataPrivateKey privateKey)
+        {
+            privateKey ??= new DataPrivateKey();
+            var ftp = connection.Ftp;
+            ftp.PrivateKeyType = privateKey.PrivateKeyType;
+            ftp.PrivateKeyFileName = privateKey.PrivateKeyFileName;
+            ftp.PrivateKeyData = privateKey.PrivateKeyData;
+            ftp.PrivateKeyPassPhrase = privateKey.PrivateKeyPassPhrase;
+            ftp.PrivateKeyPromptForPassPhrase = privateKey.PrivateKeyPromptForPassPhrase;
+        }
+    }
+
+    /// <summary>
+    /// The FTP entry a native FTP entry becomes once saved; edited on the same page.
+    /// </summary>
+    public partial class FtpRDMConnectionTypeDescriptor : NativeFtpConnectionTypeDescriptor
+    {
+        public FtpRDMConnectionTypeDescriptor() : base(ConnectionType.FtpRDM)
+        {
+        }
+    }
+
+    public partial class GoogleDriveConnectionTypeDescriptor : ConnectionTypeDescriptor
+    {
+        public GoogleDriveConnectionTypeDescriptor() : base(ConnectionType.GoogleDrive)
+        {
+        }
+
+        public override string Name => "Google Drive";
+    }
+
+    /// <summary>
+    /// CyberArk credential entry; found by credential type (CredentialTypeManager), not by entry type.
+    /// </summary>
+    public partial class CyberArkCredentialResolverConnectionTypeDescriptor : ConnectionTypeDescriptor
+    {
+        internal CyberArkCredentialResolverConnectionTypeDescriptor() : base(ConnectionType.CredentialResolver)
+        {
+        }
+
+        public override string Name => "CyberArk";
+    }
+
+    /// <summary>
+    /// A kind of data entry; found through DataEntryConnectionTypeManager.
+    /// </summary>
+    public partial class DataEntryConnectionTypeDescriptor : ConnectionTypeDescriptor
+    {
+        internal DataEntryConnectionTypeDescriptor(DataEntryConnectionType dataEntryConnectionType) : base(ConnectionType.DataEntry)
+        {
+            this.DataEntryConnectionType = dataEntryConnectionType;
+        }
+
+        public DataEntryConnectionType DataEntryConnectionType { get; }
+
+        public override string Name => this.DataEntryConnectionType.ToString();
+
+        /// <summary>
+        /// The entry can open outside the application: only web entries, in the browser.
+        /// </summary>
+        public virtual bool SupportExternal => this.DataEntryConnectionType == DataEntryConnectionType.Web;
+    }
+
+    public partial class DataEntryCreditCardConnectionTypeDescriptor : DataEntryConnectionTypeDescriptor
+    {
+        internal DataEntryCreditCardConnectionTypeDescriptor() : base(DataEntryConnectionType.CreditCard)
+        {
+        }
+    }
+
+    public partial class DataEntryCryptoColdStorageConnectionTypeDescriptor : DataEntryConnectionTypeDescriptor
+    {
+        internal DataEntryCryptoColdStorageConnectionTypeDescriptor() : base(DataEntryConnectionType.CryptocurrencyColdStorage)
+        {
+        }
+    }
+
+    public partial class DataEntryDoorCodeConnectionTypeDescriptor : DataEntryConnectionTypeDescriptor
+    {
+        internal DataEntryDoorCodeConnectionTypeDescriptor() : base(DataEntryConnectionType.DoorCode)
+        {
+        }
+    }
+}

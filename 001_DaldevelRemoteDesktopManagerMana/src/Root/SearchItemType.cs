@@ -1,0 +1,13 @@
+namespace Daldevel.RemoteDesktopManager
+{
+    /// <summary>
+    /// Which part of an entry a search descriptor looks at.
+    /// </summary>
+    public enum SearchItemType
+    {
+        Name = 0,
+        Host,
+        Description,
+        Version
+    }
+}

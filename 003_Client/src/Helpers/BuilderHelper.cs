@@ -1,0 +1,86 @@
+using System.IO;
+using Daldevel.RemoteDesktopManager.Managers;
+using Gtk;
+
+namespace Client.Helpers
+{
+    public static partial class BuilderHelper
+    {
+        static BuilderHelper()
+        {
+            // Registers the GType of managed values, which the UI files' list stores name as "GtkSharpValue".
+            _ = (GLib.GType)typeof(object);
+        }
+
+        /// <summary>
+        /// A builder over the UI file embedded under <paramref name="resourceName"/> (e.g. "Windows.NewNameWindow").
+        /// </summary>
+        public static Builder CreateBuilder(string resourceName)
+        {
+            using var stream = typeof(BuilderHelper).Assembly.GetManifestResourceStream(resourceName);
+            using var reader = new StreamReader(stream);
+            var builder = new Builder();
+            builder.AddFromString(reader.ReadToEnd());
+            return builder;
+        }
+
+        /// <summary>
+        /// Replaces the text of the widget and of those inside it whose names have a translation.
+        /// </summary>
+        public static void Translate(this Widget widget)
+        {
+            var text = LocalizationManager.Source.GetTranslationWithNull(widget.Name, LocalizationManager.UICulture);
+            if (text != null)
+            {
+                switch (widget)
+                {
+                    case Label label: label.Text = text; break;
+                    case Button button: button.Label = text; break;
+                    case Frame frame: frame.Label = text; break;
+                    case Window window: window.Title = text; break;
+                }
+            }
+
+            if (widget is Notebook notebook)
+            {
+                foreach (var page in notebook.Children)
+                    notebook.GetTabLabel(page)?.Translate();
+            }
+
+            if (widget is Container container)
+            {
+                foreach (var child in container.Children)
+                    child.Translate();
+            }
+        }
+
+        /// <summary>
+        /// Leaves the widget and those inside it showing their values without letting the user change them.
+        /// </summary>
+        public static void SetReadOnly(this Widget widget)
+        {
+            switch (widget)
+            {
+                case SpinButton _:
+                case Button _:
+                case ComboBox _:
+                case Switch _:
+                case Scale _:
+                    widget.Sensitive = false;
+                    return;
+                case Entry entry:
+                    entry.IsEditable = false;
+                    return;
+                case TextView textView:
+                    textView.Editable = false;
+                    return;
+            }
+
+            if (widget is Container container)
+            {
+                foreach (var child in container.Children)
+                    child.SetReadOnly();
+            }
+        }
+    }
+}
