@@ -5,9 +5,9 @@ namespace Daldevel.RemoteDesktopManager.Business
     /// </summary>
     public partial class UserSettings
     {
-        public string CyberArkUsername { get; set; }
+        public string CyberArkUsername { get; set; } = string.Empty;
 
-        public string CyberArkPassword { get; set; }
+        public string CyberArkPassword { get; set; } = string.Empty;
 
         /// <summary>
         /// When set, the code of the RSA SecurID entry CyberArkRSASecurIDConnectionID is appended
@@ -15,6 +15,6 @@ namespace Daldevel.RemoteDesktopManager.Business
         /// </summary>
         public bool CyberArkAppendRSASecurIDCodeToPassword { get; set; }
 
-        public string CyberArkRSASecurIDConnectionID { get; set; }
+        public string CyberArkRSASecurIDConnectionID { get; set; } = string.Empty;
     }
 }

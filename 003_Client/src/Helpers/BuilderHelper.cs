@@ -15,7 +15,7 @@ namespace Client.Helpers
         /// <summary>
         /// A builder over the UI file embedded under <paramref name="resourceName"/> (e.g. "Windows.NewNameWindow").
         /// </summary>
-        public static Builder CreateBuilder(string resourceName)
+        public static Builder CreateBuilder (string resourceName)
         {
             using var stream = typeof(BuilderHelper).Assembly.GetManifestResourceStream(resourceName);
             using var reader = new StreamReader(stream);

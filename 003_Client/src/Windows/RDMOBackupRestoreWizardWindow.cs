@@ -166,7 +166,7 @@ namespace Client.Windows
         private void OnDataChange(object sender, EventArgs args)
         {
             butOk.Sensitive = History != null && (radCurrentDataSource.Active || (radAddNewDataSource.Active && !string.IsNullOrEmpty(txtName.Text)) || (radFileWithEncryption.Active && !string.IsNullOrEmpty(txtMasterKey.Text)));
-
+            Array.ForEach(sgMasterKey.Widgets, SetMasterKeyWidgetSensitive);
         }
 
         /// <summary>

@@ -97,6 +97,9 @@ namespace Client.Windows
             {
                 listRecoveryCodes.Selection.SelectIter(first);
             }
+
+            listRecoveryCodes.Selection.Changed += (sender, args) => Array.ForEach(sgButtonsSelected.Widgets, SetSelectionWidgetSensitive);
+            Array.ForEach(sgButtonsSelected.Widgets, SetSelectionWidgetSensitive);
         }
 
         /// <summary>
@@ -109,7 +112,7 @@ namespace Client.Windows
             {
                 List<RecoveryCodeItem> returnRecoveryCodes = new();
 
-                _ = storeRecoveryCodes.Foreach((model, path, iter) =>
+                storeRecoveryCodes.Foreach((model, path, iter) =>
                 {
                     if (model.GetValue(iter, MODEL_COLUMN_VALUE) is not RecoveryCodeItem codeItemRow)
                     {
@@ -151,7 +154,7 @@ namespace Client.Windows
             // state was.
             txtCodeAdd.Visibility = false;
             popAdd.Show();
-            _ = txtCodeAdd.GrabFocus();
+            txtCodeAdd.GrabFocus();
         }
 
         private void OnCancelAdd(object sender, EventArgs args)
@@ -190,7 +193,7 @@ namespace Client.Windows
             chkIsValidEdit.Active = recoveryCodeItem.IsValid;
             txtCodeEdit.Visibility = false;
             popEdit.Show();
-            _ = txtCodeEdit.GrabFocus();
+            txtCodeEdit.GrabFocus();
         }
 
         private void OnButClose(object sender, EventArgs args)

@@ -18,8 +18,6 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public bool DisableRevealPassword { get; set; }
 
-        public DefaultBoolean AllowCustomImage { get; set; }
-
         /// <summary>
         /// Seconds between refreshes; 0 when off.
         /// </summary>

@@ -23,7 +23,7 @@ namespace Client.Views.DataSources
             builder.Autoconnect(this);
 
             txtBackupName.Text = dataSource.OnlineBackupDataSourceName;
-            EnumHelper.PopulateLocalized(cbBackupConnectionType, value => value == dataSource.BackupConnectionType, null);
+            EnumHelper.PopulateLocalized<BackupConnectionType>(cbBackupConnectionType, value => value == dataSource.BackupConnectionType, null);
         }
 
         /// <summary>

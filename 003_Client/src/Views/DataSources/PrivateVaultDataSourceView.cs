@@ -44,7 +44,7 @@ namespace Client.Views.DataSources
             ckbAlwaysAskMasterKey.Active = this.dataSource.PrivateVaultPromptForMasterKeyPassword;
 
             // Passing null excludes no values, so every connection type is offered.
-            EnumHelper.PopulateLocalized(cbConnectionType,
+            EnumHelper.PopulateLocalized<PrivateVaultConnectionType>(cbConnectionType,
                 value => value == this.dataSource.PrivateVaultConnectionType,
                 null
             );

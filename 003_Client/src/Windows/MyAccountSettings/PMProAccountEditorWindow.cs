@@ -25,7 +25,12 @@ namespace Client.Windows.MyAccountSettings
 
         private readonly PMProToken[] tokens;
 
-        public PMProToken Token { get; }
+        private readonly PMProToken token;
+
+        /// <summary>
+        /// The token as edited, set on OK; the token passed in is left as it was.
+        /// </summary>
+        public PMProToken Token { get; private set; }
 
         #region Constructors
 
@@ -43,10 +48,26 @@ namespace Client.Windows.MyAccountSettings
             new PasswordVisibilityButton(builder.GetRawObject("butTokenVisibility"), txtToken);
 
             this.tokens = tokens;
-            Token = token;
+            this.token = token;
             txtUsername.Text = token.UserName ?? String.Empty;
             txtWorkstation.Text = token.Workstation ?? String.Empty;
             txtToken.Text = token.Token ?? String.Empty;
+        }
+
+        /// <summary>
+        /// Runs the editor; the edited token on OK, else null.
+        /// </summary>
+        public static PMProToken Show(PMProToken[] tokens, PMProToken token, bool isNew)
+        {
+            var window = new PMProAccountEditorWindow(tokens, token);
+            try
+            {
+                return window.Run() == (int)ResponseType.Ok ? window.Token : null;
+            }
+            finally
+            {
+                window.Destroy();
+            }
         }
 
         #endregion
@@ -61,15 +82,13 @@ namespace Client.Windows.MyAccountSettings
                 return;
             }
 
-            if (tokens.Any(t => t != Token && t.UserName == txtUsername.Text && t.Workstation == txtWorkstation.Text))
+            if (tokens.Any(t => t != token && t.UserName == txtUsername.Text && t.Workstation == txtWorkstation.Text))
             {
                 UIManager.ShowValidationMessage(MsgResources.ThisNameAlreadyExists);
                 return;
             }
 
-            Token.UserName = txtUsername.Text;
-            Token.Workstation = txtWorkstation.Text;
-            Token.Token = txtToken.Text;
+            Token = new PMProToken { UserName = txtUsername.Text, Workstation = txtWorkstation.Text, Token = txtToken.Text };
 
             Respond(ResponseType.Ok);
             Hide();

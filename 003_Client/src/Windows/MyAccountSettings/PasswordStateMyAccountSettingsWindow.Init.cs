@@ -26,7 +26,7 @@ namespace Client.Windows.MyAccountSettings
             new PasswordVisibilityButton(builder.GetRawObject("butPasswordVisibility"), txtPassword);
 
             // Credential entries of the data source can be linked; the stored ID preselects one.
-            foreach (Connection connection in ConnectionManager.Connections.Where(conn => conn.ConnectionType == ConnectionType.CredentialResolver))
+            foreach (Connection connection in ConnectionManager.Connections.Where(conn => conn.ConnectionType == ConnectionType.Credential))
             {
                 TreeIter itr = storeCredential.AppendValues(connection.Name, connection);
                 if (connection.ID.ToString() == DataSourceManager.UserSettings.PasswordstateCredentialID)

@@ -76,12 +76,12 @@ namespace Client.Views.Connections.CredentialSettings
             
             // Each combo box is filled from its enum, and the item equal to the stored value is
             // selected.
-            EnumHelper.PopulateLocalized(this.cbDomainSearchMethod, value => (value == connection.Credentials.CyberArkDomainSearchMethod), null);
-            EnumHelper.PopulateLocalized(this.cbDomainField, value => (value == connection.Credentials.CyberArkDomainField), null);
+            EnumHelper.PopulateLocalized<CyberArkDomainSearchMethod>(this.cbDomainSearchMethod, value => (value == connection.Credentials.CyberArkDomainSearchMethod), null);
+            EnumHelper.PopulateLocalized<CyberArkDomainField>(this.cbDomainField, value => (value == connection.Credentials.CyberArkDomainField), null);
             
-            EnumHelper.PopulateLocalized(this.cbVersion, value => (value == connection.Credentials.CyberArkApiVersion), null);
+            EnumHelper.PopulateLocalized<CyberArkApiVersion>(this.cbVersion, value => (value == connection.Credentials.CyberArkApiVersion), null);
             
-            EnumHelper.PopulateLocalized(this.cbAuthenticationMode, value => (value == connection.Credentials.CyberArkAuthenticationMode), null);
+            EnumHelper.PopulateLocalized<CyberArkAuthenticationMode>(this.cbAuthenticationMode, value => (value == connection.Credentials.CyberArkAuthenticationMode), null);
             this.txtWebServiceURL.Text = connection.Credentials.CyberArkUrl;
             this.txtVirtualDirectory.Text = connection.Credentials.CyberArkVirtualDirectoryName;
             this.txtAccount.Text = connection.Credentials.CyberArkKeywords;
@@ -114,7 +114,7 @@ namespace Client.Views.Connections.CredentialSettings
             // stored mode itself is never read here, so an entry with no credentials opens as AAM.
             if (connection.Credentials.CyberArkUseMyAccountSettings || !string.IsNullOrEmpty(connection.Credentials.CyberArkUsername) || !string.IsNullOrEmpty(connection.Credentials.CyberArkPassword))
             {
-                EnumHelper.PopulateLocalized(this.cbAuthenticationCredentialMode, value => (value == CyberArkAuthenticationCredentialMode.UserName), null);
+                EnumHelper.PopulateLocalized<CyberArkAuthenticationCredentialMode>(this.cbAuthenticationCredentialMode, value => (value == CyberArkAuthenticationCredentialMode.UserName), null);
                 this.txtUsername.Text = connection.Credentials.CyberArkUsername;
                 this.txtPassword.Text = connection.Credentials.CyberArkPassword;
                 // The policy wins over the stored flag, so the box is never ticked when my account
@@ -123,7 +123,7 @@ namespace Client.Views.Connections.CredentialSettings
             }
             else
             {
-                EnumHelper.PopulateLocalized(this.cbAuthenticationCredentialMode, value => (value == CyberArkAuthenticationCredentialMode.AAMCredentials), null);
+                EnumHelper.PopulateLocalized<CyberArkAuthenticationCredentialMode>(this.cbAuthenticationCredentialMode, value => (value == CyberArkAuthenticationCredentialMode.AAMCredentials), null);
                 // Selects the stored AAM entry by ID. Returning true stops the walk at the first
                 // match.
                 this.storeAuthenticationCredentials.Foreach((model, path, iter) =>

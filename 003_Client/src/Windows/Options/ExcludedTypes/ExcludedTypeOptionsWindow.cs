@@ -268,7 +268,7 @@ namespace Client.Windows.Options.ExcludedTypes
                         break;
                     }
                 }
-                while (this.storeTypeAvailability.IterNext(out iter));
+                while (this.storeTypeAvailability.IterNext(ref iter));
             }
 			
             if (columnId == MODEL_AVAILABLE_COLUMN_ID)
@@ -302,7 +302,7 @@ namespace Client.Windows.Options.ExcludedTypes
 						return (ExcludedTypeOptionsWindow.ExclusionItem)this.sortedModel.GetValue(iter, MODEL_ITEM_COLUMN_ID);
 					}
 				}
-				while (this.sortedModel.IterNext(out iter));
+				while (this.sortedModel.IterNext(ref iter));
 			}
 			return null;
 		}
