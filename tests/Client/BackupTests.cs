@@ -98,7 +98,7 @@ namespace Tests.Client
             Call(window, "OnLogout");
             Assert.False(select.Sensitive);
             Assert.True(Get<Button>(window, "butLogin").Visible);
-            Run(window, () => window.Respond(ResponseType.Cancel));
+            window.Destroy();
         }
 
         [Fact]

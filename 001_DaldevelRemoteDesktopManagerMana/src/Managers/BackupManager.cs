@@ -84,7 +84,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         public static bool RestoreToSecureRdmFile(string destinationName, string id, SecureString masterKey)
         {
             var connections = GetEntries(destinationName, id);
-            if (connections == null || masterKey.Length == 0)
+            if (connections == null)
                 return false;
 
             SecureRdmFile.Save(GetSecureRdmFileName(destinationName, id), connections, masterKey);

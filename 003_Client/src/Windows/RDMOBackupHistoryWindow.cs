@@ -38,7 +38,6 @@ namespace Client.Windows
             builder.Autoconnect(this);
             BuilderHelper.Translate(this);
 
-            Mode = mode;
             butOk.Visible = mode == BackupHistoryMode.Restore;
             histories = BackupManager.GetHistory(BackupManager.DestinationName);
             foreach (var history in histories)
@@ -47,8 +46,6 @@ namespace Client.Windows
                 storeHistory.AppendValues(history.ID, date.ToString(FormatManager.GetDateFormat(false)) + " " + date.ToShortTimeString(), history.UserName, history.EntryCount, history.Note);
             }
         }
-
-        public BackupHistoryMode Mode { get; }
 
         public RDMOBackupHistory? SelectedHistory => listHistory.Selection.GetSelected(out TreeIter iter) ? histories[storeHistory.GetPath(iter).Indices[0]] : null;
 
