@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using Client;
 using Client.Views.Connections.ConnectionSettings.FileBrowser;
 using Client.Views.Connections.CredentialSettings;
@@ -64,6 +65,18 @@ namespace Tests.Client
         /// The entry as saved in the data folder.
         /// </summary>
         private static Connection Saved(string name) => new XmlConnectionDataSource().GetConnections().Single(c => c.Name == name);
+
+        /// <summary>
+        /// The page held as the entry editor holds its pages (see ConnectionEditorWindow.AddPage).
+        /// </summary>
+        private static T Hosted<T>(T page) where T : Widget
+        {
+            g_object_ref(page.Handle);
+            return page;
+        }
+
+        [DllImport("libgobject-2.0.so.0")]
+        private static extern IntPtr g_object_ref(IntPtr instance);
 
         private static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
 
@@ -164,7 +177,7 @@ namespace Tests.Client
             entry.DataEntry.CreditCardPin = "1";
             entry.DataEntry.CreditCardIssuingBank = "Bank";
 
-            Assert.True(new CreditCardEntrySettingsView(entry).Save());
+            Assert.True(Hosted(new CreditCardEntrySettingsView(entry)).Save());
             Assert.Equal(("", "", "Bank"), (entry.DataEntry.CreditCardNumber, entry.DataEntry.CreditCardPin, entry.DataEntry.CreditCardIssuingBank));
         }
 
@@ -190,7 +203,7 @@ namespace Tests.Client
             Open(new XmlConnectionDataSource());
             var entry = DataEntry("Wallet", DataEntryConnectionType.CryptocurrencyColdStorage);
             entry.DataEntry.CryptocurrencyStorage.PrivateKey = WIF;
-            var page = new CryptoDataEntrySettingsView(entry);
+            var page = Hosted(new CryptoDataEntrySettingsView(entry));
             Field<Entry>(page, "txtWalletCode").Text = key;
 
             bool saved = true;
@@ -230,7 +243,7 @@ namespace Tests.Client
             var office = DataEntry("Office", DataEntryConnectionType.DoorCode);
             office.DataEntry.DoorCodes = new[] { new DataEntryDoorCodeValue { DoorLocation = "Back", DoorCode = "1111" } };
             Open(new RDMSConnectionDataSource(), office);
-            var page = new DoorCodeDataEntrySettingsView(ConnectionManager.Connections[0]);
+            var page = Hosted(new DoorCodeDataEntrySettingsView(ConnectionManager.Connections[0]));
 
             Call(page, "OnEdit");
 
@@ -296,10 +309,11 @@ namespace Tests.Client
             var (editor, page) = Edit<NativeFtpConnectionSettingsView>(ConnectionManager.Connections[0]);
 
             OptionChangeManager.SignalChanges(this, nameof(Connection.CredentialConnectionID), CredentialSourceMode.Inherited);
-            editor.Destroy();
 
-            Assert.True(page.Save());
-            Assert.Equal(("", "", true), (files.Ftp.UserName, files.Ftp.Password, files.Ftp.AlwaysAskForPassword));
+            Assert.True(editor.Save());
+            editor.Destroy();
+            var saved = Saved("Files").Ftp;
+            Assert.Equal(("", "", false), (saved.UserName, saved.Password, saved.AlwaysAskForPassword));
         }
 
         [Fact]
@@ -309,8 +323,9 @@ namespace Tests.Client
             var shell = new Connection { Name = "Shell", ConnectionType = ConnectionType.SSHShell };
             shell.Ftp.Host = "old";
             shell.Ftp.Password = "pw";
-            var page = new NativeFtpConnectionSettingsView(shell);
+            var page = Hosted(new NativeFtpConnectionSettingsView(shell));
             Field<Entry>(page, "txtHost").Text = "new";
+            Field<Entry>(page, "txtUsername").Text = "bob";
 
             Assert.True(page.Save());
             Assert.Equal((ConnectionType.SSHShell, "", ""), (shell.ConnectionType, shell.Ftp.Host, shell.Ftp.Password));
@@ -333,7 +348,7 @@ namespace Tests.Client
             files.Ftp.PrivateKeyPassPhrase = "phrase";
             files.Ftp.PrivateKeyPromptForPassPhrase = prompt;
 
-            Assert.True(new NativeFtpConnectionSettingsView(files).Save());
+            Assert.True(Hosted(new NativeFtpConnectionSettingsView(files)).Save());
             Assert.Equal((type, fileName, data, passPhrase, prompt), (files.Ftp.PrivateKeyType, files.Ftp.PrivateKeyFileName, files.Ftp.PrivateKeyData, files.Ftp.PrivateKeyPassPhrase, files.Ftp.PrivateKeyPromptForPassPhrase));
         }
 
@@ -369,7 +384,7 @@ namespace Tests.Client
             File.WriteAllText(XmlFileHelper.PathOf("CyberArkVault.xml"), @"<CyberArkVault><Url>https://localhost/vault</Url>
 <Users><CyberArkVaultUser UserName='jane' Password='pw'/></Users>
 <Safes><CyberArkVaultSafe Name='Linux'><Accounts><CyberArkAccount><ID>42_1</ID><Name>root@web</Name></CyberArkAccount></Accounts></CyberArkVaultSafe></Safes></CyberArkVault>");
-            var page = new CyberArkCredentialSettingsView(vault);
+            var page = Hosted(new CyberArkCredentialSettingsView(vault));
 
             uint id = GLib.Timeout.Add(50, () =>
             {

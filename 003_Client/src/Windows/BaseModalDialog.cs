@@ -1,5 +1,5 @@
 using System;
-using System.Reflection;
+using System.Runtime.InteropServices;
 using Gtk;
 
 namespace Client.Windows
@@ -9,26 +9,17 @@ namespace Client.Windows
     /// </summary>
     public class BaseModalDialog : Dialog
     {
-        protected BaseModalDialog(IntPtr raw) : base(Release(raw))
+        protected BaseModalDialog(IntPtr raw) : base(raw)
         {
+            // builder.GetObject made a first wrapper of the dialog, so two wrappers hold it; GLib aborts when
+            // its last references go with both there, so the dialog keeps one reference for good.
+            g_object_ref(raw);
+
             this.Modal = true;
             this.TransientFor = UIManager.GetCurrentModalWindow();
         }
 
-        /// <summary>
-        /// Lets go of the wrapper builder.GetObject made for the dialog, without destroying the dialog, so that
-        /// only this one holds it: with two, GLib aborts once the dialog is destroyed and collected.
-        /// </summary>
-        private static IntPtr Release(IntPtr raw)
-        {
-            var wrapper = GLib.Object.TryGetObject(raw);
-            if (wrapper != null)
-            {
-                var dispose = typeof(GLib.Object).GetMethod("Dispose", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(bool) }, null);
-                // GLib.Object's own Dispose, not the widget's, which would destroy the dialog.
-                ((Action<bool>)Activator.CreateInstance(typeof(Action<bool>), wrapper, dispose.MethodHandle.GetFunctionPointer()))(true);
-            }
-            return raw;
-        }
+        [DllImport("libgobject-2.0.so.0")]
+        private static extern IntPtr g_object_ref(IntPtr instance);
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using Client.Helpers;
 using Client.Interfaces;
 using Client.Views.Connections.DataEntrySettings;
@@ -111,11 +112,19 @@ namespace Client.Windows
             base.OnDestroyed();
         }
 
+        /// <summary>
+        /// A page's wrapper is made over builder.GetObject("MainWidget").Handle and gives up a reference
+        /// it was only lent, so the editor takes one for it.
+        /// </summary>
         private void AddPage(Widget page, string title)
         {
+            g_object_ref(page.Handle);
             this.pages.Add(page);
             this.nbPages.AppendPage(page, new Label(title));
         }
+
+        [DllImport("libgobject-2.0.so.0")]
+        private static extern IntPtr g_object_ref(IntPtr instance);
 
         private void OnOptionChanged(object sender, string optionName, object option)
         {

@@ -18,7 +18,7 @@ namespace Client.Views.DataSources
 
         public BackupDataSourceView(BaseConnectionDataSource dataSource) : this(dataSource, BuilderHelper.CreateBuilder("Views.DataSources.BackupDataSourceView")) {}
 
-        private BackupDataSourceView(BaseConnectionDataSource dataSource, Builder builder) : base(builder.GetObject("BackupDataSourceView").Handle)
+        private BackupDataSourceView(BaseConnectionDataSource dataSource, Builder builder) : base(builder.GetRawOwnedObject("BackupDataSourceView"))
         {
             builder.Autoconnect(this);
 

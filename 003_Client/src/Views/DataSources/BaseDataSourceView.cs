@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using Client.Helpers;
 
 namespace Client.Views.DataSources
@@ -9,9 +10,16 @@ namespace Client.Views.DataSources
     /// </summary>
     public abstract class BaseDataSourceView : Gtk.Box
     {
-        protected BaseDataSourceView(IntPtr raw) : base(raw)
+        /// <summary>
+        /// <paramref name="raw"/> is borrowed from the builder, and the wrapper gives up one reference as
+        /// if owned, so one is taken first.
+        /// </summary>
+        protected BaseDataSourceView(IntPtr raw) : base(g_object_ref(raw))
         {
         }
+
+        [DllImport("libgobject-2.0.so.0")]
+        private static extern IntPtr g_object_ref(IntPtr raw);
 
         public abstract bool Save();
 

@@ -37,7 +37,7 @@ namespace Client.Views.Connections.ConnectionSettings.RemoteDesktop
         {
         }
 
-        private PrivateKeySettingsView(Builder builder) : base(builder.GetObject("MainWidget").Handle)
+        private PrivateKeySettingsView(Builder builder) : base(builder.GetRawOwnedObject("MainWidget"))
         {
             builder.Autoconnect(this);
             BuilderHelper.Translate(this);
