@@ -58,7 +58,7 @@ namespace Tests.Client
             return new RDMOBackupRestoreWizardWindow(BackupManager.GetHistory("Office").Last());
         }
 
-        private static BaseConnectionDataSource SavedDefinition(string name) => XmlFileHelper.Load<List<BaseConnectionDataSource>>("DataSources.xml").Last(d => d.Name == name);
+        private static BaseConnectionDataSource Saved(Func<BaseConnectionDataSource, bool> match) => XmlFileHelper.Load<List<BaseConnectionDataSource>>("DataSources.xml").Single(match);
 
         [Fact]
         public void B12_SignInPickTheBackupAndSaveItsName()
@@ -82,7 +82,7 @@ namespace Tests.Client
             Get<Button>(window, "butSelectBackupName").Click();
 
             Assert.Equal(ResponseType.Ok, Run(window, () => Call(window, "OnOk")));
-            Assert.Equal("Office", SavedDefinition("Local").OnlineBackupDataSourceName);
+            Assert.Equal("Office", Saved(d => d.ID == this.dataSource.ID).OnlineBackupDataSourceName);
         }
 
         [Fact]
@@ -107,12 +107,12 @@ namespace Tests.Client
             var window = new RDMOBackupSubscriptionWindow();
             Get<Entry>(window, "txtBackupName").Text = string.Empty;
             Run(window, () => Call(window, "OnOk"));
-            Assert.Equal(BackupConnectionType.None, SavedDefinition("Local").BackupConnectionType);
+            Assert.Equal(BackupConnectionType.None, Saved(d => d.ID == this.dataSource.ID).BackupConnectionType);
 
             window = new RDMOBackupSubscriptionWindow();
             Get<Entry>(window, "txtBackupName").Text = "Home";
             Run(window, () => Call(window, "OnOk"));
-            var saved = SavedDefinition("Local");
+            var saved = Saved(d => d.ID == this.dataSource.ID);
             Assert.Equal("Home", saved.OnlineBackupDataSourceName);
             Assert.Equal(BackupConnectionType.OnlineBackup, saved.BackupConnectionType);
         }
@@ -194,7 +194,7 @@ namespace Tests.Client
             Get<Entry>(window, "txtName").Text = "Restored";
             Assert.Equal(ResponseType.Ok, Run(window, () => Call(window, "OnOk")));
 
-            Assert.Equal(new[] { "Files", "Web" }, Names(SavedDefinition("Restored").GetConnections()));
+            Assert.Equal(new[] { "Files", "Web" }, Names(Saved(d => d.Name == "Restored").GetConnections()));
             Assert.Equal(new[] { "Other" }, Names(ConnectionManager.Connections));
         }
 

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.InteropServices;
 using Client;
+using Client.Helpers;
 using Client.Views.Connections.ConnectionSettings.FileBrowser;
 using Client.Views.Connections.CredentialSettings;
 using Client.Views.Connections.DataEntrySettings;
@@ -29,14 +29,12 @@ namespace Tests.Client
     {
         private const string WIF = "5HueCGU8rMjxEXxiPuD5BDku4MkFqeZyd4dZ1jvhTVqvbTLvyTJ";
 
-        static EntryTests() => Application.Init();
-
         /// <summary>
         /// A fresh data folder whose current (local) data source holds the entries.
         /// </summary>
         private static BaseConnectionDataSource Open(BaseConnectionDataSource dataSource, params Connection[] entries)
         {
-            Environment.SetEnvironmentVariable("DALDEVEL_RDM_DATA", Path.Combine(Path.GetTempPath(), "rdm-tests-" + Guid.NewGuid().ToString("N")));
+            Gui.Start();
             UIService.ViewMode = ViewMode.DataSource;
             ConnectionManager.DataSource = dataSource;
             dataSource.Login();
@@ -58,7 +56,7 @@ namespace Tests.Client
         private static (ConnectionEditorWindow Editor, T Page) Edit<T>(Connection connection)
         {
             var editor = new ConnectionEditorWindow(new ConnectionEditorParameters { Connection = connection });
-            return (editor, Field<List<Widget>>(editor, "pages").OfType<T>().Single());
+            return (editor, Gui.Get<List<Widget>>(editor, "pages").OfType<T>().Single());
         }
 
         /// <summary>
@@ -71,16 +69,9 @@ namespace Tests.Client
         /// </summary>
         private static T Hosted<T>(T page) where T : Widget
         {
-            g_object_ref(page.Handle);
+            BuilderHelper.Hold(page.Handle);
             return page;
         }
-
-        [DllImport("libgobject-2.0.so.0")]
-        private static extern IntPtr g_object_ref(IntPtr instance);
-
-        private static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-
-        private static void Call(object owner, string handler) => owner.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, new object[] { null, EventArgs.Empty });
 
         private static void Select(ComboBox combo, object value, int column = 1)
         {
@@ -93,32 +84,6 @@ namespace Tests.Client
             });
         }
 
-        /// <summary>
-        /// Runs the action answering every message box it opens; returns the messages.
-        /// </summary>
-        private static List<string> Answering(System.Action action)
-        {
-            var messages = new List<string>();
-            uint id = GLib.Timeout.Add(50, () =>
-            {
-                foreach (var dialog in Window.ListToplevels().OfType<MessageDialog>().Where(d => d.Visible))
-                {
-                    messages.Add(dialog.Text);
-                    dialog.Respond(ResponseType.Ok);
-                }
-                return true;
-            });
-            try
-            {
-                action();
-            }
-            finally
-            {
-                GLib.Source.Remove(id);
-            }
-            return messages;
-        }
-
         [Fact]
         public void D1_GeneralPage_SavesNameFolderAndDisplayOfTheEntry()
         {
@@ -128,9 +93,9 @@ namespace Tests.Client
             Open(new XmlConnectionDataSource(), web, other);
             var (editor, page) = Edit<DataEntryGeneralSettingsView>(ConnectionManager.Connections.Single(c => c.Name == "Web"));
 
-            Field<Entry>(page, "txtName").Text = "Portal";
-            Select(Field<ComboBox>(page, "cbFolderList"), "Work", 0);
-            Select(Field<ComboBox>(page, "cbDisplayMode"), ConnectionDisplayMode.External);
+            Gui.Get<Entry>(page, "txtName").Text = "Portal";
+            Select(Gui.Get<ComboBox>(page, "cbFolderList"), "Work", 0);
+            Select(Gui.Get<ComboBox>(page, "cbDisplayMode"), ConnectionDisplayMode.External);
 
             Assert.True(editor.Save());
             var saved = Saved("Portal");
@@ -145,7 +110,7 @@ namespace Tests.Client
             var (_, page) = Edit<DataEntryGeneralSettingsView>(ConnectionManager.Connections[0]);
 
             var modes = new List<object>();
-            Field<ListStore>(page, "displayStore").Foreach((model, path, iter) => { modes.Add(model.GetValue(iter, 1)); return false; });
+            Gui.Get<ListStore>(page, "displayStore").Foreach((model, path, iter) => { modes.Add(model.GetValue(iter, 1)); return false; });
             Assert.Equal(new object[] { ConnectionDisplayMode.Embedded }, modes);
         }
 
@@ -157,10 +122,10 @@ namespace Tests.Client
             Open(new XmlConnectionDataSource(), card);
             var (editor, page) = Edit<CreditCardEntrySettingsView>(ConnectionManager.Connections[0]);
 
-            Field<ComboBox>(page, "cbCardType").Entry.Text = "Visa";
-            Field<Entry>(page, "txtCardNumber").Text = "4111111111111111";
-            Field<Entry>(page, "txtExpirationYear").Text = "2030";
-            Field<Entry>(page, "txtPIN").Text = "9876";
+            Gui.Get<ComboBox>(page, "cbCardType").Entry.Text = "Visa";
+            Gui.Get<Entry>(page, "txtCardNumber").Text = "4111111111111111";
+            Gui.Get<Entry>(page, "txtExpirationYear").Text = "2030";
+            Gui.Get<Entry>(page, "txtPIN").Text = "9876";
 
             Assert.True(editor.Save());
             var saved = Saved("Card").DataEntry;
@@ -187,7 +152,7 @@ namespace Tests.Client
             Open(new XmlConnectionDataSource(), DataEntry("Wallet", DataEntryConnectionType.CryptocurrencyColdStorage));
             var (editor, page) = Edit<CryptoDataEntrySettingsView>(ConnectionManager.Connections[0]);
 
-            Field<Entry>(page, "txtWalletCode").Text = WIF;
+            Gui.Get<Entry>(page, "txtWalletCode").Text = WIF;
 
             Assert.True(editor.Save());
             Assert.Equal(WIF, Saved("Wallet").DataEntry.CryptocurrencyStorage.PrivateKey);
@@ -204,10 +169,10 @@ namespace Tests.Client
             var entry = DataEntry("Wallet", DataEntryConnectionType.CryptocurrencyColdStorage);
             entry.DataEntry.CryptocurrencyStorage.PrivateKey = WIF;
             var page = Hosted(new CryptoDataEntrySettingsView(entry));
-            Field<Entry>(page, "txtWalletCode").Text = key;
+            Gui.Get<Entry>(page, "txtWalletCode").Text = key;
 
             bool saved = true;
-            Assert.Single(Answering(() => saved = page.Save()));
+            Assert.Single(Gui.Messages(() => saved = page.Save()));
             Assert.False(saved);
             Assert.Equal(WIF, entry.DataEntry.CryptocurrencyStorage.PrivateKey);
         }
@@ -224,12 +189,12 @@ namespace Tests.Client
             Open(new XmlConnectionDataSource(), DataEntry("Office", DataEntryConnectionType.DoorCode));
             var (editor, page) = Edit<DoorCodeDataEntrySettingsView>(ConnectionManager.Connections[0]);
 
-            Call(page, "OnAdd");
-            Field<Entry>(page, "txtLocation").Text = "Front";
-            Field<Entry>(page, "txtCode").Text = "4242";
-            Call(page, "OnCreate");
+            Gui.Call(page, "OnAdd");
+            Gui.Get<Entry>(page, "txtLocation").Text = "Front";
+            Gui.Get<Entry>(page, "txtCode").Text = "4242";
+            Gui.Call(page, "OnCreate");
 
-            var store = Field<ListStore>(page, "storeCodes");
+            var store = Gui.Get<ListStore>(page, "storeCodes");
             store.GetIterFirst(out TreeIter iter);
             Assert.Equal("••••••", store.GetValue(iter, 1));
             Assert.True(editor.Save());
@@ -245,11 +210,11 @@ namespace Tests.Client
             Open(new RDMSConnectionDataSource(), office);
             var page = Hosted(new DoorCodeDataEntrySettingsView(ConnectionManager.Connections[0]));
 
-            Call(page, "OnEdit");
+            Gui.Call(page, "OnEdit");
 
-            Assert.False(Field<CheckButton>(page, "chkIsHiddenEdit").Sensitive);
-            Assert.True(Field<CheckButton>(page, "chkIsHiddenEdit").Active);
-            Assert.False(Field<Entry>(page, "txtCodeEdit").Visibility);
+            Assert.False(Gui.Get<CheckButton>(page, "chkIsHiddenEdit").Sensitive);
+            Assert.True(Gui.Get<CheckButton>(page, "chkIsHiddenEdit").Active);
+            Assert.False(Gui.Get<Entry>(page, "txtCodeEdit").Visibility);
         }
 
         [Fact]
@@ -259,10 +224,10 @@ namespace Tests.Client
             var (editor, page) = Edit<GoogleDriveConnectionSettingsView>(ConnectionManager.Connections[0]);
             File.WriteAllText(XmlFileHelper.PathOf("GoogleDriveSignIn.txt"), "refresh-1");
 
-            Field<Entry>(page, "txtGoogleUsername").Text = "jane@example.com";
-            Field<Button>(page, "butValidateGoogleDrive").Click();
+            Gui.Get<Entry>(page, "txtGoogleUsername").Text = "jane@example.com";
+            Gui.Get<Button>(page, "butValidateGoogleDrive").Click();
 
-            Assert.False(Field<Entry>(page, "txtGoogleUsername").Sensitive);
+            Assert.False(Gui.Get<Entry>(page, "txtGoogleUsername").Sensitive);
             Assert.True(editor.Save());
             var saved = Saved("Drive").GoogleDrive;
             Assert.Equal(("jane@example.com", "refresh-1", false), (saved.UserName, saved.RefreshToken, saved.FirstSave));
@@ -282,11 +247,11 @@ namespace Tests.Client
             Open(new XmlConnectionDataSource(), files);
             var (editor, page) = Edit<NativeFtpConnectionSettingsView>(ConnectionManager.Connections[0]);
 
-            Field<Entry>(page, "txtHost").Text = "ftp.local";
-            Field<Entry>(page, "txtUsername").Text = "bob";
-            Field<Entry>(page, "txtPassword").Text = "secret";
-            Field<CheckButton>(page, "chkUseProxy").Active = false;
-            Field<CheckButton>(page, "chkUseFtpOverSsh").Active = false;
+            Gui.Get<Entry>(page, "txtHost").Text = "ftp.local";
+            Gui.Get<Entry>(page, "txtUsername").Text = "bob";
+            Gui.Get<Entry>(page, "txtPassword").Text = "secret";
+            Gui.Get<CheckButton>(page, "chkUseProxy").Active = false;
+            Gui.Get<CheckButton>(page, "chkUseFtpOverSsh").Active = false;
 
             Assert.True(editor.Save());
             var saved = Saved("Files");
@@ -311,7 +276,6 @@ namespace Tests.Client
             OptionChangeManager.SignalChanges(this, nameof(Connection.CredentialConnectionID), CredentialSourceMode.Inherited);
 
             Assert.True(editor.Save());
-            editor.Destroy();
             var saved = Saved("Files").Ftp;
             Assert.Equal(("", "", false), (saved.UserName, saved.Password, saved.AlwaysAskForPassword));
         }
@@ -324,8 +288,8 @@ namespace Tests.Client
             shell.Ftp.Host = "old";
             shell.Ftp.Password = "pw";
             var page = Hosted(new NativeFtpConnectionSettingsView(shell));
-            Field<Entry>(page, "txtHost").Text = "new";
-            Field<Entry>(page, "txtUsername").Text = "bob";
+            Gui.Get<Entry>(page, "txtHost").Text = "new";
+            Gui.Get<Entry>(page, "txtUsername").Text = "bob";
 
             Assert.True(page.Save());
             Assert.Equal((ConnectionType.SSHShell, "", ""), (shell.ConnectionType, shell.Ftp.Host, shell.Ftp.Password));
@@ -359,16 +323,16 @@ namespace Tests.Client
             vault.Credentials.CredentialType = CredentialResolverConnectionType.CyberArk;
             Open(new XmlConnectionDataSource(), vault);
             var (editor, page) = Edit<CyberArkCredentialSettingsView>(ConnectionManager.Connections[0]);
-            Field<Entry>(page, "txtWebServiceURL").Text = "https://localhost/vault";
-            Field<Entry>(page, "txtUsername").Text = "jane";
+            Gui.Get<Entry>(page, "txtWebServiceURL").Text = "https://localhost/vault";
+            Gui.Get<Entry>(page, "txtUsername").Text = "jane";
 
             bool saved = true;
-            var messages = Answering(() => saved = editor.Save());
+            var messages = Gui.Messages(() => saved = editor.Save());
 
             Assert.False(saved);
             Assert.Equal(new[] { MsgResources.TheCyberArkIntegrationRequiresAtLeastASiteLicense }, messages);
-            Assert.True(Field<Grid>(page, "gridInvalidLicense").Visible);
-            Assert.False(Field<Notebook>(page, "notebookSettings").Sensitive);
+            Assert.True(Gui.Get<Grid>(page, "gridInvalidLicense").Visible);
+            Assert.False(Gui.Get<Notebook>(page, "notebookSettings").Sensitive);
             Assert.Equal("", Saved("Vault").Credentials.CyberArkUrl);
         }
 
@@ -391,10 +355,10 @@ namespace Tests.Client
                 Window.ListToplevels().OfType<Dialog>().FirstOrDefault(d => d.Visible)?.Respond(ResponseType.Ok);
                 return true;
             });
-            Call(page, "OnBrowseAccounts");
+            Gui.Call(page, "OnBrowseAccounts");
             GLib.Source.Remove(id);
 
-            Assert.Equal(("root@web", "42_1"), (Field<Entry>(page, "txtAccount").Text, Field<string>(page, "selectedAccountID")));
+            Assert.Equal(("root@web", "42_1"), (Gui.Get<Entry>(page, "txtAccount").Text, Gui.Get<string>(page, "selectedAccountID")));
         }
 
         [Fact]
@@ -410,8 +374,8 @@ namespace Tests.Client
             window.LoadItems(Program.ReadImportItems(file));
 
             Assert.Equal(new[] { "Web", "" }, window.SelectedImportItems.OrderByDescending(i => i.Name).Select(i => i.ExistList));
-            Call(window, "OnSelectNew");
-            Field<CheckButton>(window, "chkChangeID").Active = true;
+            Gui.Call(window, "OnSelectNew");
+            Gui.Get<CheckButton>(window, "chkChangeID").Active = true;
             Program.Import(window.SelectedImportItems, window.ChangeID);
 
             var saved = new XmlConnectionDataSource().GetConnections();

@@ -140,19 +140,21 @@ namespace Tests.Client
             name.Text = "";
             Assert.False(ok.Sensitive);
 
-            foreach (var taken in new[] { "a", "HOST" })
+            // Taken: by a current variable (with or without its '$'), or by a built-in variable.
+            foreach (var taken in new[] { "A", "$A$", "HOST" })
             {
                 name.Text = taken;
-                Assert.True(ok.Sensitive || taken == "a");
-                Assert.Equal(new[] { MsgResources.ThisNameAlreadyExists }, Messages(() => Call(window, "OnOk")));
+                Assert.True(ok.Sensitive);
+                Assert.Equal(new[] { MsgResources.ThisNameAlreadyExists }, Messages(ok.Click));
             }
             window.Destroy();
 
+            // Editing keeps the variable's own name.
             window = new EditDataSourceVariablesWindow(current, current[0]);
-            Assert.Equal(ResponseType.Ok, Run(window, () => Assert.Empty(Messages(() => Call(window, "OnOk")))));
+            Assert.Equal(ResponseType.Ok, Run(window, () => Assert.Empty(Messages(Get<Button>(window, "butOk").Click))));
             window = new EditDataSourceVariablesWindow(current, current[0]);
             Get<Entry>(window, "txtName").Text = "C";
-            Assert.Single(Messages(() => Call(window, "OnOk")));
+            Assert.Single(Messages(Get<Button>(window, "butOk").Click));
             window.Destroy();
         }
 

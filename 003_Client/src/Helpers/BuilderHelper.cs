@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using Daldevel.RemoteDesktopManager.Managers;
 using Gtk;
 
@@ -23,6 +25,19 @@ namespace Client.Helpers
             builder.AddFromString(reader.ReadToEnd());
             return builder;
         }
+
+        /// <summary>
+        /// For a wrapper made over an object the builder already wrapped (builder.GetObject(...).Handle,
+        /// GetRawObject of an Autoconnect field): two wrappers hold the object, and GLib aborts when its last
+        /// references go with both there, so the object keeps one reference for good.
+        /// </summary>
+        public static IntPtr Hold(IntPtr raw)
+        {
+            return g_object_ref(raw);
+        }
+
+        [DllImport("libgobject-2.0.so.0")]
+        private static extern IntPtr g_object_ref(IntPtr instance);
 
         /// <summary>
         /// Replaces the text of the widget and of those inside it whose names have a translation.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.InteropServices;
 using Client.Helpers;
 using Client.Interfaces;
 using Client.Views.Connections.DataEntrySettings;
@@ -66,7 +65,7 @@ namespace Client.Windows
         /// <summary>
         /// Runs the editor until it is cancelled or every page saves.
         /// </summary>
-        public static ConnectionEditorResult Show(ConnectionEditorParameters parameters)
+        public static ConnectionEditorResult Edit(ConnectionEditorParameters parameters)
         {
             var window = new ConnectionEditorWindow(parameters);
             try
@@ -113,18 +112,14 @@ namespace Client.Windows
         }
 
         /// <summary>
-        /// A page's wrapper is made over builder.GetObject("MainWidget").Handle and gives up a reference
-        /// it was only lent, so the editor takes one for it.
+        /// Pages are wrappers made over builder.GetObject("MainWidget").Handle, so each is held (BuilderHelper.Hold).
         /// </summary>
         private void AddPage(Widget page, string title)
         {
-            g_object_ref(page.Handle);
+            BuilderHelper.Hold(page.Handle);
             this.pages.Add(page);
             this.nbPages.AppendPage(page, new Label(title));
         }
-
-        [DllImport("libgobject-2.0.so.0")]
-        private static extern IntPtr g_object_ref(IntPtr instance);
 
         private void OnOptionChanged(object sender, string optionName, object option)
         {
