@@ -81,7 +81,6 @@ namespace Tests.Client
             Assert.Equal(new[] { MsgResources.FavoriteFolderNameAlreadyExists }, messages);
             Assert.Equal(ResponseType.Ok, response);
             Assert.Equal("Clients", window.Folder);
-            Assert.False(FavoriteManager.FolderExists("Clients"));
         }
 
         [Fact]

@@ -23,21 +23,31 @@ namespace Client.Helpers
             using var reader = new StreamReader(stream);
             var builder = new Builder();
             builder.AddFromString(reader.ReadToEnd());
+
+            // The classes wrap the file's objects a second time (base(builder.GetObject(...).Handle), GetRawObject
+            // of an Autoconnect field), and GLib aborts when the last references of an object held by two wrappers
+            // go; so each object keeps one reference for good.
+            var objects = gtk_builder_get_objects(builder.Handle);
+            for (var item = objects; item != IntPtr.Zero; item = Marshal.ReadIntPtr(item, IntPtr.Size))
+                Hold(Marshal.ReadIntPtr(item));
+            g_slist_free(objects);
+
             return builder;
         }
 
         /// <summary>
-        /// For a wrapper made over an object the builder already wrapped (builder.GetObject(...).Handle,
-        /// GetRawObject of an Autoconnect field): two wrappers hold the object, and GLib aborts when its last
-        /// references go with both there, so the object keeps one reference for good.
+        /// Keeps one reference of the object for good (see <see cref="CreateBuilder"/>).
         /// </summary>
-        public static IntPtr Hold(IntPtr raw)
-        {
-            return g_object_ref(raw);
-        }
+        public static IntPtr Hold(IntPtr raw) => g_object_ref(raw);
 
         [DllImport("libgobject-2.0.so.0")]
         private static extern IntPtr g_object_ref(IntPtr instance);
+
+        [DllImport("libgtk-3.so.0")]
+        private static extern IntPtr gtk_builder_get_objects(IntPtr builder);
+
+        [DllImport("libglib-2.0.so.0")]
+        private static extern void g_slist_free(IntPtr list);
 
         /// <summary>
         /// Replaces the text of the widget and of those inside it whose names have a translation.

@@ -1,5 +1,4 @@
 using System;
-using Client.Helpers;
 using Gtk;
 
 namespace Client.Windows
@@ -9,7 +8,7 @@ namespace Client.Windows
     /// </summary>
     public class BaseModalDialog : Dialog
     {
-        protected BaseModalDialog(IntPtr raw) : base(BuilderHelper.Hold(raw))
+        protected BaseModalDialog(IntPtr raw) : base(raw)
         {
             this.Modal = true;
             this.TransientFor = UIManager.GetCurrentModalWindow();

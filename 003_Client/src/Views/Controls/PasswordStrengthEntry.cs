@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Client.Helpers;
 using Gtk;
 
 namespace Client.Views.Controls
@@ -12,7 +11,7 @@ namespace Client.Views.Controls
     {
         private readonly Entry passwordEntry;
 
-        public PasswordStrengthEntry(IntPtr raw, Entry passwordEntry) : base(BuilderHelper.Hold(raw))
+        public PasswordStrengthEntry(IntPtr raw, Entry passwordEntry) : base(raw)
         {
             this.passwordEntry = passwordEntry;
             this.MinValue = 0;
