@@ -23,6 +23,11 @@ namespace Tests.Client
         /// </summary>
         public static void Start()
         {
+            // The wrappers earlier tests left are let go here, on the thread that runs GTK now.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            while (Application.EventsPending())
+                Application.RunIteration();
             Environment.SetEnvironmentVariable("DALDEVEL_RDM_DATA", Path.Combine(Path.GetTempPath(), "rdm-client-" + Guid.NewGuid().ToString("N")));
         }
 

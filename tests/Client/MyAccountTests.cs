@@ -51,16 +51,6 @@ namespace Tests.Client
             ConnectionManager.LoadConnections(dataSource);
         }
 
-        /// <summary>
-        /// Runs the window until <paramref name="act"/>, done in its loop, answers it. The window is kept
-        /// (not destroyed): GTK# frees a builder window twice when its two wrappers are collected.
-        /// </summary>
-        private static ResponseType Respond(Dialog window, System.Action act)
-        {
-            GLib.Idle.Add(() => { act(); return false; });
-            return (ResponseType)window.Run();
-        }
-
         private static void Select(ComboBox combo, object value)
         {
             combo.Model.Foreach((model, path, iter) =>
@@ -79,7 +69,7 @@ namespace Tests.Client
             Text(window, "txtClientId", "client");
             Text(window, "txtClientSecret", "secret");
 
-            Assert.Equal(ResponseType.Ok, Respond(window, Get<Button>(window, "butOk").Click));
+            Assert.Equal(ResponseType.Ok, Run(window, Get<Button>(window, "butOk").Click));
             Assert.Equal("client", Saved().AzureKeyVaultClientID);
             Assert.Equal("secret", Saved().AzureKeyVaultClientSecret);
         }
@@ -99,6 +89,7 @@ namespace Tests.Client
             Text(window, "txtPassword", "pw");
             Assert.Empty(Ok(window));
             Assert.Equal("bob/pw", saved(Saved()));
+            window.Destroy();
 
             window = create();
             Text(window, user, "");
@@ -111,6 +102,7 @@ namespace Tests.Client
             Call(window, "OnClear");
             Assert.Empty(Ok(window));
             Assert.Equal("/", saved(Saved()));
+            window.Destroy();
         }
 
         [Fact]
@@ -135,6 +127,7 @@ namespace Tests.Client
             Text(window, "txtApplicationId", "");
             Assert.Empty(Ok(window));
             Assert.Equal(("", CyberArkAimCertificateMode.None, ""), (Saved().CyberArkAimApplicationID, Saved().CyberArkAimCertificateMode, Saved().CyberArkAimCertificateThumbprint));
+            window.Destroy();
         }
 
         [Fact]
@@ -157,6 +150,7 @@ namespace Tests.Client
             combo.Active = 0;
             Assert.Empty(Ok(window));
             Assert.Equal(("bob", "pw", true, rsa.ID.ToString()), (Saved().CyberArkUsername, Saved().CyberArkPassword, Saved().CyberArkAppendRSASecurIDCodeToPassword, Saved().CyberArkRSASecurIDConnectionID));
+            window.Destroy();
         }
 
         [Fact]
@@ -168,7 +162,7 @@ namespace Tests.Client
             Call(window, "OnButGenerateDeviceID");
             var id = Get<Entry>(window, "txtDeviceID").Text;
             Assert.NotEmpty(id);
-            Assert.Equal(ResponseType.Ok, Respond(window, Get<Button>(window, "butOk").Click));
+            Assert.Equal(ResponseType.Ok, Run(window, Get<Button>(window, "butOk").Click));
             Assert.Equal(("bob", "pw", id), (Saved().DashlaneUsername, Saved().DashlanePassword, Saved().DashlaneUki));
 
             window = new DashlaneMyAccountSettingsWindow();
@@ -176,6 +170,7 @@ namespace Tests.Client
             Text(window, "txtPassword", "other");
             Call(window, "OnButGenerateDeviceID");
             Assert.NotEqual(id, Get<Entry>(window, "txtDeviceID").Text);
+            window.Destroy();
         }
 
         [Fact]
@@ -189,7 +184,7 @@ namespace Tests.Client
             validate.Click();
             Assert.False(Get<Entry>(window, "txtGoogleUsername").Sensitive);
 
-            Assert.Equal(ResponseType.Ok, Respond(window, ((Button)window.GetWidgetForResponse((int)ResponseType.Ok)).Click));
+            Assert.Equal(ResponseType.Ok, Run(window, ((Button)window.GetWidgetForResponse((int)ResponseType.Ok)).Click));
             Assert.Equal(("bob@example.com", "refresh-1"), (Saved().GoogleDriveUsername, Saved().GoogleDriveRefreshToken));
         }
 
@@ -207,6 +202,7 @@ namespace Tests.Client
             Text(window, "txtSecretKey", "key");
             Assert.Empty(Ok(window));
             Assert.Equal(("bob", "pw", "key"), (Saved().OnePasswordUsername, Saved().OnePasswordPassword, Saved().OnePasswordSecretKey));
+            window.Destroy();
         }
 
         [Fact]
@@ -231,7 +227,7 @@ namespace Tests.Client
             Call(window, "OnAdd");
 
             Assert.Equal(new[] { MsgResources.ThisNameAlreadyExists }, messages);
-            Assert.Equal(ResponseType.Ok, Respond(window, Get<Button>(window, "butOk").Click));
+            Assert.Equal(ResponseType.Ok, Run(window, Get<Button>(window, "butOk").Click));
             Assert.Equal(new[] { "ann/ws1/", "ann/ws2/t2" }, Saved().PMProTokenArray.Select(t => t.UserName + "/" + t.Workstation + "/" + t.Token));
         }
 
@@ -258,6 +254,7 @@ namespace Tests.Client
 
             window = new PasswordStateMyAccountSettingsWindow();
             Assert.Equal("Admin", ((Connection)Get<ComboBox>(window, "cbCredential").Model.GetValue(GetActive(Get<ComboBox>(window, "cbCredential")), 1)).Name);
+            window.Destroy();
         }
 
         private static TreeIter GetActive(ComboBox combo)
@@ -281,7 +278,7 @@ namespace Tests.Client
             Text(window, "txtServiceUrl", "pleasant.local");
             Get<SpinButton>(window, "spinPort").Value = 10010;
 
-            Assert.Equal(ResponseType.Ok, Respond(window, ok.Click));
+            Assert.Equal(ResponseType.Ok, Run(window, ok.Click));
             Assert.Equal(("pleasant.local", 10010m, "bob", "pw"), (Saved().PleasantPasswordServerWebUrl, Saved().PleasantPasswordServerPort, Saved().PleasantPasswordServerUserName, Saved().PleasantPasswordServerPassword));
         }
 
@@ -302,14 +299,14 @@ namespace Tests.Client
             Assert.False(ok.Sensitive);
             Text(window, "txtPassword", "pw");
             Assert.True(ok.Sensitive);
-            Assert.Equal(ResponseType.Ok, Respond(window, ok.Click));
+            Assert.Equal(ResponseType.Ok, Run(window, ok.Click));
             Assert.Equal(("global.local", 10001m, "bob"), (Saved().PleasantPasswordServerWebUrl, Saved().PleasantPasswordServerPort, Saved().PleasantPasswordServerUserName));
 
             // An entry using none of the groups writes nothing.
             entry.UseMyAccountSettings = false;
             window = new PleasantPasswordServerMyAccountSettingsWindow(entry);
             File.Delete(XmlFileHelper.PathOf("UserSettings.xml"));
-            Assert.Equal(ResponseType.Ok, Respond(window, Get<Button>(window, "butOk").Click));
+            Assert.Equal(ResponseType.Ok, Run(window, Get<Button>(window, "butOk").Click));
             Assert.False(File.Exists(XmlFileHelper.PathOf("UserSettings.xml")));
         }
 
@@ -326,7 +323,7 @@ namespace Tests.Client
             Toggle(window, "0");
             Get<Entry>(window, "txtSearch").Text = "";
 
-            Assert.Equal(ResponseType.Ok, Respond(window, () => Call(window, "OnOk")));
+            Assert.Equal(ResponseType.Ok, Run(window, () => Call(window, "OnOk")));
             Assert.Equal(new[] { "SFTP", "SSHShell" }, window.ExcludedTypes.OrderBy(t => t));
         }
 

@@ -26,7 +26,8 @@ namespace Client.Windows
             BuilderHelper.Translate(this);
 
             this.timer = new Timer(1000);
-			// System.Timers.Timer raises Elapsed on a thread-pool thread, not the GTK main thread.
+			// Its ticks run on the GTK main loop.
+			this.timer.SynchronizingObject = MainLoopSynchronizer.Instance;
 			this.timer.Elapsed += new System.Timers.ElapsedEventHandler(Timer_Login_Tick);
 		}
 

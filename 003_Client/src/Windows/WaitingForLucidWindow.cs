@@ -27,6 +27,7 @@ namespace Client.Windows
             BuilderHelper.Translate(this);
 
             this.timer = new Timer(1000);
+			this.timer.SynchronizingObject = MainLoopSynchronizer.Instance;
 			this.timer.Elapsed += new System.Timers.ElapsedEventHandler(Timer_Login_Tick);
 		}
 
