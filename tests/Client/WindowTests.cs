@@ -129,7 +129,7 @@ namespace Tests.Client
         [Fact]
         public void B5_NameMustBeValidAndUnique()
         {
-            var current = new[] { new DataSourceVariable { Name = "$A$", Value = "1" }, new DataSourceVariable { Name = "$C$", Value = "3" } };
+            var current = new[] { new DataSourceVariable { Name = "$A$", Value = "1", Description = "" }, new DataSourceVariable { Name = "$C$", Value = "3", Description = "" } };
             var window = new EditDataSourceVariablesWindow(current);
             var name = Get<Entry>(window, "txtName");
             var ok = Get<Button>(window, "butOk");

@@ -24,9 +24,9 @@ namespace Client.Helpers
             var builder = new Builder();
             builder.AddFromString(reader.ReadToEnd());
 
-            // The classes wrap the file's objects a second time (base(builder.GetObject(...).Handle), GetRawObject
-            // of an Autoconnect field), and GLib aborts when the last references of an object held by two wrappers
-            // go; so each object keeps one reference for good.
+            // A wrapper made from a raw object (base(builder.GetObject(...).Handle), GetRawObject) takes over a
+            // reference of its caller, which builder.GetObject and GetRawObject do not give; each object of the
+            // file gets one here, and the client's own wrappers take one with Hold.
             var objects = gtk_builder_get_objects(builder.Handle);
             for (var item = objects; item != IntPtr.Zero; item = Marshal.ReadIntPtr(item, IntPtr.Size))
                 Hold(Marshal.ReadIntPtr(item));
@@ -36,7 +36,7 @@ namespace Client.Helpers
         }
 
         /// <summary>
-        /// Keeps one reference of the object for good (see <see cref="CreateBuilder"/>).
+        /// Gives the raw object a reference for the wrapper about to be made from it (see <see cref="CreateBuilder"/>).
         /// </summary>
         public static IntPtr Hold(IntPtr raw) => g_object_ref(raw);
 

@@ -1,4 +1,5 @@
 using System;
+using Client.Helpers;
 using Gtk;
 
 namespace Client.Windows
@@ -8,7 +9,7 @@ namespace Client.Windows
     /// </summary>
     public class BaseModalDialog : Dialog
     {
-        protected BaseModalDialog(IntPtr raw) : base(raw)
+        protected BaseModalDialog(IntPtr raw) : base(BuilderHelper.Hold(raw))
         {
             this.Modal = true;
             this.TransientFor = UIManager.GetCurrentModalWindow();

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Client.Helpers;
 using Gtk;
 
 namespace Client.Views.Controls
@@ -11,7 +12,7 @@ namespace Client.Views.Controls
     {
         private readonly Entry passwordEntry;
 
-        public PasswordStrengthEntry(IntPtr raw, Entry passwordEntry) : base(raw)
+        public PasswordStrengthEntry(IntPtr raw, Entry passwordEntry) : base(BuilderHelper.Hold(raw))
         {
             this.passwordEntry = passwordEntry;
             this.MinValue = 0;

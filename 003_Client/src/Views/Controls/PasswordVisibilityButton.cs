@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
+using Client.Helpers;
 using Gtk;
 
 namespace Client.Views.Controls
@@ -12,7 +13,7 @@ namespace Client.Views.Controls
     {
         private readonly Entry[] entries;
 
-        public PasswordVisibilityButton(IntPtr raw, params Entry[] entries) : base(raw)
+        public PasswordVisibilityButton(IntPtr raw, params Entry[] entries) : base(BuilderHelper.Hold(raw))
         {
             this.entries = entries;
             this.Toggled += (sender, args) => SetVisibility();
