@@ -58,6 +58,8 @@ namespace Client
         private static ResponseType ShowMessageDialog(MessageType type, ButtonsType buttons, string message, string title = null, Window parent = null)
         {
             var dialog = new MessageDialog(parent ?? GetCurrentModalWindow(), DialogFlags.Modal, type, buttons, false, "{0}", message);
+            // The wrapper takes over GTK's own reference of the new window, which Destroy drops (see BuilderHelper.Hold).
+            Client.Helpers.BuilderHelper.Hold(dialog.Handle);
             if (title != null)
                 dialog.Title = title;
             try

@@ -120,6 +120,7 @@ namespace Tests.Library
             Open(first, second);
             PrivateConnectionManager.Refresh();
             Connection[] offered = null;
+            var handler = ActionService.BrowseCredentialsHandler;
             ActionService.BrowseCredentialsHandler = list => (offered = list)[1];
 
             try
@@ -130,7 +131,7 @@ namespace Tests.Library
             }
             finally
             {
-                ActionService.BrowseCredentialsHandler = null;
+                ActionService.BrowseCredentialsHandler = handler;
             }
         }
 
