@@ -5,7 +5,7 @@ namespace Daldevel.RemoteDesktopManager.Business
     /// <summary>
     /// FTP entry; its private key is in the entry's FTP settings.
     /// </summary>
-    public partial class NativeFtpConnectionTypeDescriptor : ConnectionTypeDescriptor
+    public partial class NativeFtpConnectionTypeDescriptor : TerminalConnectionTypeDescriptor
     {
         public NativeFtpConnectionTypeDescriptor() : this(ConnectionType.NativeFtp)
         {
@@ -17,32 +17,7 @@ namespace Daldevel.RemoteDesktopManager.Business
 
         public override string Name => "FTP";
 
-        public override bool SupportPrivateKey => true;
-
-        public override DataPrivateKey GetPrivateKey(Connection connection)
-        {
-            var ftp = connection.Ftp;
-            return new DataPrivateKey
-            {
-                PrivateKeyConnectionID = connection.PrivateKeyConnectionID,
-                PrivateKeyType = ftp.PrivateKeyType,
-                PrivateKeyFileName = ftp.PrivateKeyFileName,
-                PrivateKeyData = ftp.PrivateKeyData,
-                PrivateKeyPassPhrase = ftp.PrivateKeyPassPhrase,
-                PrivateKeyPromptForPassPhrase = ftp.PrivateKeyPromptForPassPhrase
-            };
-        }
-
-        public override void SetPrivateKey(Connection connection, DataPrivateKey privateKey)
-        {
-            privateKey ??= new DataPrivateKey();
-            var ftp = connection.Ftp;
-            ftp.PrivateKeyType = privateKey.PrivateKeyType;
-            ftp.PrivateKeyFileName = privateKey.PrivateKeyFileName;
-            ftp.PrivateKeyData = privateKey.PrivateKeyData;
-            ftp.PrivateKeyPassPhrase = privateKey.PrivateKeyPassPhrase;
-            ftp.PrivateKeyPromptForPassPhrase = privateKey.PrivateKeyPromptForPassPhrase;
-        }
+        protected override TerminalSettings GetKeySettings(Connection connection) => connection.Ftp;
     }
 
     /// <summary>

@@ -3,7 +3,7 @@ namespace Daldevel.RemoteDesktopManager.Business
     /// <summary>
     /// Settings of an FTP entry: server, security, proxy, SSH tunnel, private key, logs and transfers.
     /// </summary>
-    public partial class FtpSettings
+    public partial class FtpSettings : TerminalSettings
     {
         public string Host { get; set; } = string.Empty;
         public int Port { get; set; } = 21;
@@ -40,11 +40,6 @@ namespace Daldevel.RemoteDesktopManager.Business
         public bool FtpSshAlwaysAskForPassword { get; set; }
         public bool UseSshAuthenticationAgent { get; set; }
 
-        public PrivateKeyType PrivateKeyType { get; set; }
-        public string PrivateKeyFileName { get; set; } = string.Empty;
-        public string PrivateKeyData { get; set; } = string.Empty;
-        public string PrivateKeyPassPhrase { get; set; } = string.Empty;
-        public bool PrivateKeyPromptForPassPhrase { get; set; }
 
         public bool CommandReplyLogEnabled { get; set; }
         public int VerboseLevel { get; set; }

@@ -1,7 +1,7 @@
 namespace Daldevel.RemoteDesktopManager.Business
 {
     /// <summary>
-    /// Settings of a terminal (SSH) entry; holds the entry's own private key.
+    /// Settings of a terminal (SSH) entry, and the base of those of other entries that hold their own private key.
     /// </summary>
     public partial class TerminalSettings
     {

@@ -28,7 +28,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
     }
 
     /// <summary>
-    /// Types whose private key is in the entry's terminal settings.
+    /// Types whose private key is in the entry's terminal settings (or settings derived from them).
     /// </summary>
     public abstract partial class TerminalConnectionTypeDescriptor : ConnectionTypeDescriptor
     {
@@ -38,9 +38,11 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public override bool SupportPrivateKey => true;
 
+        protected virtual TerminalSettings GetKeySettings(Connection connection) => connection.Terminal;
+
         public override DataPrivateKey GetPrivateKey(Connection connection)
         {
-            var terminal = connection.Terminal;
+            var terminal = GetKeySettings(connection);
 
             return new DataPrivateKey
             {
@@ -59,7 +61,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         public override void SetPrivateKey(Connection connection, DataPrivateKey privateKey)
         {
             privateKey ??= new DataPrivateKey();
-            var terminal = connection.Terminal;
+            var terminal = GetKeySettings(connection);
             terminal.PrivateKeyType = privateKey.PrivateKeyType;
             terminal.PrivateKeyFileName = privateKey.PrivateKeyFileName;
             terminal.PrivateKeyData = privateKey.PrivateKeyData;
