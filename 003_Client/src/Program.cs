@@ -37,6 +37,7 @@ namespace Client
             ["WaitingForDropboxWindow"] = args => Run(new WaitingForDropboxWindow(), w => $"DropboxAccessToken: {DropBoxManager.DropboxAccessToken}"),
             ["WaitingForLucidWindow"] = args => { WebSignIn.Start(); Run(new WaitingForLucidWindow(), null); },
             ["RDMOBackupSubscriptionWindow"] = args => Run(new RDMOBackupSubscriptionWindow(), w => $"OnlineBackupDataSourceName: {ConnectionManager.DataSource.OnlineBackupDataSourceName}\nBackupConnectionType: {ConnectionManager.DataSource.BackupConnectionType}"),
+            ["Backup"] = args => { BackupManager.BackupForce(ConnectionManager.DataSource, new[] { RootConnectionManager.RootConnection }.Concat(ConnectionManager.Connections).ToArray(), ConnectionManager.Connections.Length); Console.WriteLine("Backed up to: " + BackupManager.DestinationName); },
             ["RDMOBackupHistoryWindow"] = args => Run(new RDMOBackupHistoryWindow(args.Length > 0 ? (RDMOBackupHistoryWindow.BackupHistoryMode)Enum.Parse(typeof(RDMOBackupHistoryWindow.BackupHistoryMode), args[0]) : RDMOBackupHistoryWindow.BackupHistoryMode.Restore), w => $"SelectedHistory: {w.SelectedHistory?.ID}"),
             ["BrowseCredentials"] = args => Console.WriteLine("Selected: " + ActionManager.BrowseCredentials()?.Name),
             ["PasswordGenerator"] = args => Console.WriteLine("Password: " + UIManager.ShowPasswordGenerator()),
