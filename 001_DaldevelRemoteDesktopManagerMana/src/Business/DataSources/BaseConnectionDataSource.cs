@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
+using System.Xml;
 using System.Xml.Serialization;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.Utils;
@@ -268,9 +269,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         public static string SerializeConnections(Connection[] connections)
         {
+            // No declaration: the text is written to files as UTF-8, not as the string's UTF-16.
             using (var writer = new StringWriter())
             {
-                new XmlSerializer(typeof(Connection[])).Serialize(writer, connections ?? new Connection[0]);
+                using (var xml = XmlWriter.Create(writer, new XmlWriterSettings { OmitXmlDeclaration = true, Indent = true }))
+                    new XmlSerializer(typeof(Connection[])).Serialize(xml, connections ?? new Connection[0]);
                 return writer.ToString();
             }
         }
