@@ -5,9 +5,7 @@ namespace Daldevel.Stubs
     public enum LicenceLevel
     {
         None,
-        Single,
-        Site,
-        Enterprise
+        Site
     }
 
     public static class LicenceService

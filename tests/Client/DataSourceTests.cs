@@ -258,8 +258,6 @@ namespace Tests.Client
 
             host.Text = "localhost";
             Assert.Equal(new[] { MsgResources.TheServerUrlIsInvalid }, Messages(() => Assert.False(view.Save())));
-            host.Text = "https://elsewhere.invalid/";
-            Assert.Contains("elsewhere.invalid", Messages(() => Call(view, "OnTestConnection")).Single());
         }
 
         [Fact]

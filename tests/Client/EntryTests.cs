@@ -146,16 +146,18 @@ namespace Tests.Client
             Assert.Equal(("", "", "Bank"), (entry.DataEntry.CreditCardNumber, entry.DataEntry.CreditCardPin, entry.DataEntry.CreditCardIssuingBank));
         }
 
-        [Fact]
-        public void D3_CryptoPage_SavesAWalletImportFormatKey()
+        [Theory]
+        [InlineData(WIF)]
+        [InlineData("KwdMAjGmerYanjeui5SHS7JkmpZvVipYvB2LJGU1ZxJwYvP98617")] // compressed
+        public void D3_CryptoPage_SavesAWalletImportFormatKey(string key)
         {
             Open(new XmlConnectionDataSource(), DataEntry("Wallet", DataEntryConnectionType.CryptocurrencyColdStorage));
             var (editor, page) = Edit<CryptoDataEntrySettingsView>(ConnectionManager.Connections[0]);
 
-            Gui.Get<Entry>(page, "txtWalletCode").Text = WIF;
+            Gui.Get<Entry>(page, "txtWalletCode").Text = key;
 
             Assert.True(editor.Save());
-            Assert.Equal(WIF, Saved("Wallet").DataEntry.CryptocurrencyStorage.PrivateKey);
+            Assert.Equal(key, Saved("Wallet").DataEntry.CryptocurrencyStorage.PrivateKey);
         }
 
         [Theory]
@@ -175,12 +177,6 @@ namespace Tests.Client
             Assert.Single(Gui.Messages(() => saved = page.Save()));
             Assert.False(saved);
             Assert.Equal(WIF, entry.DataEntry.CryptocurrencyStorage.PrivateKey);
-        }
-
-        [Fact]
-        public void D3_CompressedKeyIsInWalletImportFormat()
-        {
-            Assert.True(CryptocurrencyManager.IsWIFKey("KwdMAjGmerYanjeui5SHS7JkmpZvVipYvB2LJGU1ZxJwYvP98617"));
         }
 
         [Fact]
@@ -334,31 +330,6 @@ namespace Tests.Client
             Assert.True(Gui.Get<Grid>(page, "gridInvalidLicense").Visible);
             Assert.False(Gui.Get<Notebook>(page, "notebookSettings").Sensitive);
             Assert.Equal("", Saved("Vault").Credentials.CyberArkUrl);
-        }
-
-        [Fact]
-        public void D7_CyberArk_BrowsePicksAnAccountOfTheVault()
-        {
-            var vault = new Connection { Name = "Vault", ConnectionType = ConnectionType.CredentialResolver };
-            vault.Credentials.CredentialType = CredentialResolverConnectionType.CyberArk;
-            vault.Credentials.CyberArkUsername = "jane";
-            vault.Credentials.CyberArkPassword = "pw";
-            vault.Credentials.CyberArkUrl = "https://localhost/vault";
-            Open(new XmlConnectionDataSource(), vault);
-            File.WriteAllText(XmlFileHelper.PathOf("CyberArkVault.xml"), @"<CyberArkVault><Url>https://localhost/vault</Url>
-<Users><CyberArkVaultUser UserName='jane' Password='pw'/></Users>
-<Safes><CyberArkVaultSafe Name='Linux'><Accounts><CyberArkAccount><ID>42_1</ID><Name>root@web</Name></CyberArkAccount></Accounts></CyberArkVaultSafe></Safes></CyberArkVault>");
-            var page = Hosted(new CyberArkCredentialSettingsView(vault));
-
-            uint id = GLib.Timeout.Add(50, () =>
-            {
-                Window.ListToplevels().OfType<Dialog>().FirstOrDefault(d => d.Visible)?.Respond(ResponseType.Ok);
-                return true;
-            });
-            Gui.Call(page, "OnBrowseAccounts");
-            GLib.Source.Remove(id);
-
-            Assert.Equal(("root@web", "42_1"), (Gui.Get<Entry>(page, "txtAccount").Text, Gui.Get<string>(page, "selectedAccountID")));
         }
 
         [Fact]

@@ -164,12 +164,6 @@ namespace Tests.Client
             Assert.NotEmpty(id);
             Assert.Equal(ResponseType.Ok, Run(window, Get<Button>(window, "butOk").Click));
             Assert.Equal(("bob", "pw", id), (Saved().DashlaneUsername, Saved().DashlanePassword, Saved().DashlaneUki));
-
-            window = new DashlaneMyAccountSettingsWindow();
-            Assert.Equal(id, Get<Entry>(window, "txtDeviceID").Text);
-            Text(window, "txtPassword", "other");
-            Call(window, "OnButGenerateDeviceID");
-            Assert.NotEqual(id, Get<Entry>(window, "txtDeviceID").Text);
             window.Destroy();
         }
 

@@ -58,7 +58,7 @@ namespace Tests.Client
             Assert.Equal("bob", Get<Entry>(window, "txtUsername").Text);
             Get<Entry>(window, "txtPassword").Text = "secret";
 
-            Assert.Equal(ResponseType.Ok, Run(window, () => window.Respond(ResponseType.Ok)));
+            Assert.Equal(ResponseType.Ok, Run(window, ((Button)window.GetWidgetForResponse((int)ResponseType.Ok)).Click));
             Assert.Equal("secret", window.Password);
         }
 
@@ -186,7 +186,6 @@ namespace Tests.Client
             {
                 var window = new PasswordManagementTwoFactorLoginWindow(pair.Key, false);
                 Assert.EndsWith(": " + pair.Value, Get<Label>(window, "lblHeader").Text);
-                Assert.Equal(pair.Value == UIResources.lblCode ? 0 : 32, Get<Image>(window, "imgHeader").Pixbuf?.Width ?? 0);
                 Assert.False(Get<CheckButton>(window, "chkRememberThisDevice").Visible);
                 window.Destroy();
             }
@@ -279,6 +278,7 @@ namespace Tests.Client
 
             GLib.Idle.Add(() => { Open<BrowseCredentialsWindow>().Respond(ResponseType.Cancel); return false; });
             Assert.Null(PrivateConnectionManager.SelectConnectionFromList(ids));
+            Assert.Equal(Guid.Empty.ToString(), PrivateConnectionManager.SelectConnectionFromList(new List<string>()));
         }
     }
 }

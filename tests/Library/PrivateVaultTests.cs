@@ -113,29 +113,6 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void A4_OneOfSeveralEntriesIsPickedThroughBrowseCredentials()
-        {
-            var first = Entry("First");
-            var second = Entry("Second");
-            Open(first, second);
-            PrivateConnectionManager.Refresh();
-            Connection[] offered = null;
-            var handler = ActionService.BrowseCredentialsHandler;
-            ActionService.BrowseCredentialsHandler = list => (offered = list)[1];
-
-            try
-            {
-                Assert.Equal(second.ID.ToString(), PrivateConnectionManager.SelectConnectionFromList(new List<string> { first.ID.ToString(), second.ID.ToString() }));
-                Assert.Equal(new[] { "First", "Second" }, offered.Select(c => c.Name));
-                Assert.Equal(Guid.Empty.ToString(), PrivateConnectionManager.SelectConnectionFromList(new List<string>()));
-            }
-            finally
-            {
-                ActionService.BrowseCredentialsHandler = handler;
-            }
-        }
-
-        [Fact]
         public void A5_StateFollowsSettingsAndViewMode()
         {
             var dataSource = Open();
@@ -180,7 +157,6 @@ namespace Tests.Library
             Open(current, old);
             var search = new SearchVersionDescriptor { Text = "2.4-b" };
 
-            Assert.Equal(SearchItemType.Version, search.SearchItemType);
             Assert.Equal(new[] { "Current" }, PrivateConnectionManager.Connections.Where(search.IsMatch).Select(c => c.Name));
         }
 

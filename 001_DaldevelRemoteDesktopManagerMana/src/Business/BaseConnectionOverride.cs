@@ -5,8 +5,6 @@ namespace Daldevel.RemoteDesktopManager.Business
     /// </summary>
     public partial class BaseConnectionOverride
     {
-        public string ConnectionID { get; set; } = string.Empty;
-
         /// <summary>
         /// The credential entry used instead of the entry's own.
         /// </summary>

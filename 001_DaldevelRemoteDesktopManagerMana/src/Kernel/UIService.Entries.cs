@@ -40,7 +40,5 @@ namespace Daldevel.RemoteDesktopManager.Kernel
         /// The user saved the entry with OK.
         /// </summary>
         public bool Edited { get; set; }
-
-        public Connection Connection { get; set; }
     }
 }

@@ -1,11 +1,10 @@
 using System;
 using System.IO;
-using Daldevel.RemoteDesktopManager.Kernel;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
     /// <summary>
-    /// Writes the debug log (Logs/Debug.log in the data folder); profiler lines go to <see cref="ProfileService"/>.
+    /// Writes the debug log (Logs/Debug.log in the data folder).
     /// </summary>
     public static partial class LogManager
     {
@@ -16,12 +15,6 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
         public static void LogDebug(string message, DebugLevel level = DebugLevel.Low, bool showStackTrace = false)
         {
-            if (level == DebugLevel.Profiler)
-            {
-                ProfileService.Add(message);
-                return;
-            }
-
             if (level > DebugLevel)
                 return;
 

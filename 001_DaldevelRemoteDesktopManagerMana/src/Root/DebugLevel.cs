@@ -8,7 +8,6 @@ namespace Daldevel.RemoteDesktopManager
         Error = 0,
         Low,
         Medium,
-        High,
         Profiler
     }
 

@@ -5,9 +5,6 @@ namespace Daldevel.RemoteDesktopManager
     /// </summary>
     public enum SearchItemType
     {
-        Name = 0,
-        Host,
-        Description,
         Version
     }
 }

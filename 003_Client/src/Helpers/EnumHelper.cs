@@ -11,7 +11,7 @@ namespace Client.Helpers
         /// Fills the combo's list store with the values of <typeparamref name="T"/> but the excluded ones
         /// (text in column 0, value in column 1) and selects the first value <paramref name="isSelected"/> accepts.
         /// </summary>
-        public static void PopulateLocalized<T>(ComboBox combo, Func<T, bool> isSelected, params T[] excluded) where T : struct, Enum
+        public static void PopulateLocalized<T>(this ComboBox combo, Func<T, bool> isSelected, params T[] excluded) where T : struct, Enum
         {
             var store = (ListStore)combo.Model;
             store.Clear();

@@ -20,9 +20,7 @@ namespace Client.Windows
     /// </summary>
     public class ConnectionEditorWindow : BaseModalDialog
     {
-#pragma warning disable 649, 169
         [Builder.Object] private readonly Notebook nbPages;
-#pragma warning restore 649, 169
 
         private readonly Connection connection;
         private readonly List<Widget> pages = new List<Widget>();
@@ -73,10 +71,10 @@ namespace Client.Windows
                 while (window.Run() == (int)ResponseType.Ok)
                 {
                     if (window.Save())
-                        return new ConnectionEditorResult { Edited = true, Connection = parameters.Connection };
+                        return new ConnectionEditorResult { Edited = true };
                 }
 
-                return new ConnectionEditorResult { Connection = parameters.Connection };
+                return new ConnectionEditorResult();
             }
             finally
             {

@@ -8,9 +8,7 @@ namespace Client.Windows
     /// </summary>
     public class PortSelectionWindow : BaseModalDialog
     {
-#pragma warning disable 649, 169
         [Builder.Object] private readonly SpinButton sbPort;
-#pragma warning restore 649, 169
 
         public PortSelectionWindow(int defaultPort, int port) : this(BuilderHelper.CreateBuilder("Windows." + nameof(PortSelectionWindow)))
         {

@@ -18,13 +18,9 @@ namespace Client.Windows
             Restore
         }
 
-        #pragma warning disable CS0649, CS0169
-        #pragma warning disable CS8618
         [Builder.Object] private readonly TreeView listHistory;
         [Builder.Object] private readonly ListStore storeHistory;
         [Builder.Object] private readonly Button butOk;
-        #pragma warning restore CS8618
-        #pragma warning restore CS0649, CS0169
 
         private readonly RDMOBackupHistory[] histories;
 

@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 using Client.Helpers;
 
 namespace Client.Views.DataSources
@@ -14,12 +13,9 @@ namespace Client.Views.DataSources
         /// <paramref name="raw"/> is borrowed from the builder, and the wrapper gives up one reference as
         /// if owned, so one is taken first.
         /// </summary>
-        protected BaseDataSourceView(IntPtr raw) : base(g_object_ref(raw))
+        protected BaseDataSourceView(IntPtr raw) : base(BuilderHelper.Hold(raw))
         {
         }
-
-        [DllImport("libgobject-2.0.so.0")]
-        private static extern IntPtr g_object_ref(IntPtr raw);
 
         public abstract bool Save();
 

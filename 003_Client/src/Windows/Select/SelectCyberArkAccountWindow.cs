@@ -13,12 +13,10 @@ namespace Client.Windows.Select
     {
         private const int COLUMN_ACCOUNT = 3;
 
-#pragma warning disable 649, 169
         [Builder.Object] private readonly ComboBox cbSafes;
         [Builder.Object] private readonly ListStore storeSafes;
         [Builder.Object] private readonly TreeView treeAccounts;
         [Builder.Object] private readonly ListStore storeAccounts;
-#pragma warning restore 649, 169
 
         private readonly string url;
         private readonly string safeName;

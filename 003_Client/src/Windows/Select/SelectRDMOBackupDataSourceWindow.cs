@@ -10,13 +10,9 @@ namespace Client.Windows.Select
     /// </summary>
     public class SelectRDMOBackupDataSourceWindow : BaseModalDialog
     {
-        #pragma warning disable CS0649, CS0169
-        #pragma warning disable CS8618
         [Builder.Object] private readonly TreeView listDataSources;
         [Builder.Object] private readonly ListStore storeDataSources;
         [Builder.Object] private readonly Button butOk;
-        #pragma warning restore CS8618
-        #pragma warning restore CS0649, CS0169
 
         public SelectRDMOBackupDataSourceWindow() : this(BuilderHelper.CreateBuilder("Windows.Select.SelectRDMOBackupDataSourceWindow"))
         {

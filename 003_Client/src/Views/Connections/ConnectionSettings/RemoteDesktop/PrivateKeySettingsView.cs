@@ -15,7 +15,6 @@ namespace Client.Views.Connections.ConnectionSettings.RemoteDesktop
     {
         private const int COLUMN_ENUM = 1;
 
-#pragma warning disable 649, 169
         [Builder.Object] private readonly ComboBox cbPrivateKeyType;
         [Builder.Object] private readonly ListStore storePrivateKeyType;
         [Builder.Object] private readonly Label lblPrivateKeyFile;
@@ -26,7 +25,6 @@ namespace Client.Views.Connections.ConnectionSettings.RemoteDesktop
         [Builder.Object] private readonly CheckButton chkPromptForPassPhrase;
         [Builder.Object] private readonly Label lblPassPhrase;
         [Builder.Object] private readonly Entry txtPassPhrase;
-#pragma warning restore 649, 169
 
         /// <summary>
         /// Entry id of agent and security warning keys, kept as loaded.
