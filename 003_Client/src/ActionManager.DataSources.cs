@@ -19,6 +19,22 @@ namespace Client
             OfflineManager.ClearCache(dataSource);
         }
 
+        /// <summary>
+        /// Asks the master key of a data source in the password prompt; null when cancelled.
+        /// </summary>
+        public static string PromptForMasterKey(string dataSourceName)
+        {
+            var window = new Windows.ExternalCredentialsPomptWindow(dataSourceName) { Title = "Master key" };
+            try
+            {
+                return window.Run() == (int)Gtk.ResponseType.Ok ? window.Password : null;
+            }
+            finally
+            {
+                window.Destroy();
+            }
+        }
+
         public static void CreateRDMOAccount()
         {
             WebBrowserService.OpenBrowser(CreateRDMOAccountUrl);

@@ -207,7 +207,7 @@ namespace Tests.Client
         {
             var office = DataEntry("Office", DataEntryConnectionType.DoorCode);
             office.DataEntry.DoorCodes = new[] { new DataEntryDoorCodeValue { DoorLocation = "Back", DoorCode = "1111" } };
-            Open(new RDMSConnectionDataSource(), office);
+            Open(new RDMSConnectionDataSource { Server = RDMSConnectionDataSource.DefaultServerName, TestLoginMode = true }, office); // no server user: not logged
             var page = Hosted(new DoorCodeDataEntrySettingsView(ConnectionManager.Connections[0]));
 
             Gui.Call(page, "OnEdit");

@@ -30,6 +30,19 @@ namespace Daldevel.RemoteDesktopManager.Business
         }
     }
 
+    /// <summary>
+    /// The older FTP entry: its key is kept as native FTP keeps it, but it is used only with SSH key
+    /// credentials (PrivateKeyManager.SupportPrivateKey).
+    /// </summary>
+    public partial class FtpConnectionTypeDescriptor : NativeFtpConnectionTypeDescriptor
+    {
+        public FtpConnectionTypeDescriptor() : base(ConnectionType.FTP)
+        {
+        }
+
+        public override bool SupportPrivateKey => false;
+    }
+
     public partial class GoogleDriveConnectionTypeDescriptor : ConnectionTypeDescriptor
     {
         public GoogleDriveConnectionTypeDescriptor() : base(ConnectionType.GoogleDrive)

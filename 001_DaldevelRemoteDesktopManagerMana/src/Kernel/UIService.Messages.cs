@@ -13,6 +13,8 @@ namespace Daldevel.RemoteDesktopManager.Kernel
 
         public static Func<string, bool> ConfirmationMessageHandler { get; set; }
 
+        public static Func<string, string> MasterKeyPromptHandler { get; set; }
+
         public static void ShowErrorMessage(string message) => ErrorMessageHandler?.Invoke(message);
 
         public static void ShowValidationMessage(string message) => ValidationMessageHandler?.Invoke(message);
@@ -21,5 +23,10 @@ namespace Daldevel.RemoteDesktopManager.Kernel
         /// True when the user confirms.
         /// </summary>
         public static bool ShowConfirmationMessage(string message) => ConfirmationMessageHandler?.Invoke(message) ?? false;
+
+        /// <summary>
+        /// Asks the master key of the data source <paramref name="name"/>; null when the user cancels.
+        /// </summary>
+        public static string PromptForMasterKey(string name) => MasterKeyPromptHandler?.Invoke(name);
     }
 }

@@ -1,7 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.Utils;
 
 namespace Daldevel.RemoteDesktopManager.Managers
@@ -51,12 +53,21 @@ namespace Daldevel.RemoteDesktopManager.Managers
             }
 
             ConnectionManager.DataSource = dataSource;
-            dataSource.Login();
 
-            if (dataSource.IsLogged || dataSource.IsOffline)
+            try
             {
-                ConnectionManager.LoadConnections(dataSource);
-                dataSource.Engine.IsLoaded = true;
+                dataSource.Login();
+
+                if (dataSource.IsLogged || dataSource.IsOffline)
+                {
+                    ConnectionManager.LoadConnections(dataSource);
+                    dataSource.Engine.IsLoaded = true;
+                }
+            }
+            catch (Exception e) when (ErrorManager.HandleError(e))
+            {
+                // A refused sign-in or a store that cannot be read leaves the data source open without its entries.
+                UIService.ShowErrorMessage(e.Message);
             }
 
             return dataSource;

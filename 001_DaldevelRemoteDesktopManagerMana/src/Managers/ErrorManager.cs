@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Security.Cryptography;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -8,11 +9,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
     {
         /// <summary>
         /// Accepts the errors a data source meets when its store cannot be reached or read (files,
-        /// network, sign-in, XML); others are faults of the program and are left to the caller.
+        /// network, sign-in, XML, a wrong master key); others are faults of the program and are left to the caller.
         /// </summary>
         public static bool HandleError(Exception e)
         {
-            return e is IOException || e is UnauthorizedAccessException || e is WebException || e is InvalidOperationException;
+            return e is IOException || e is UnauthorizedAccessException || e is WebException || e is InvalidOperationException
+                || e is RDMSLoginException || e is UserCancelConnectionException || e is CryptographicException;
         }
     }
 }

@@ -78,6 +78,7 @@ namespace Daldevel.RemoteDesktopManager.Managers
         {
             File.Delete(XmlFileHelper.PathOf(CopyFileName(dataSource)));
             File.Delete(XmlFileHelper.PathOf(PrivateCopyFileName(dataSource)));
+            File.Delete(XmlFileHelper.PathOf(Path.Combine("Offline", dataSource.ID + ".private.xml")));
         }
 
         private static OfflinePrivateCopy LoadPrivateCopy(BaseConnectionDataSource dataSource)

@@ -11,6 +11,7 @@ namespace Client.Kernel
         public static void Register()
         {
             LibraryUIService.ErrorMessageHandler = message => UIManager.ShowErrorMessage(message);
+            LibraryUIService.MasterKeyPromptHandler = ActionManager.PromptForMasterKey;
             LibraryUIService.ValidationMessageHandler = UIManager.ShowValidationMessage;
             LibraryUIService.ConfirmationMessageHandler = UIManager.ShowConfirmationMessage;
             ActionService.BrowseCredentialsHandler = connections => ActionManager.BrowseCredentials(connections);

@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
+using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.Utils;
 
@@ -24,6 +26,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
     public abstract partial class BaseConnectionDataSource
     {
         #region Fields
+
+        /// <summary>
+        /// Master keys the user gave, by stored file, kept while the program runs.
+        /// </summary>
+        private static readonly Dictionary<string, System.Security.SecureString> askedMasterKeys = new Dictionary<string, System.Security.SecureString>();
 
         private ConnectionEngine engine;
         private bool isOffline;
@@ -134,6 +141,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         protected abstract string StoragePath { get; }
 
+        /// <summary>
+        /// The key the stored file is encrypted with (<see cref="SecureRdmFile"/>); null when it is kept plain.
+        /// </summary>
+        protected virtual System.Security.SecureString MasterKey => null;
+
         #endregion
 
         #region Methods
@@ -172,7 +184,13 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
                     dataSource = this.Clone();
                     break;
                 case PrivateVaultConnectionType.ExistingFile:
-                    dataSource = new DaldevelOnlineDriveConnectionDataSource { FileName = this.PrivateVaultFileName, MasterKeyPassword = this.PrivateVaultMasterKeyPassword };
+                    dataSource = new DaldevelOnlineDriveConnectionDataSource
+                    {
+                        Name = this.PrivateVaultFileName,
+                        FileName = this.PrivateVaultFileName,
+                        MasterKeyPassword = this.PrivateVaultMasterKeyPassword,
+                        PromptForMasterKeyPassword = this.PrivateVaultPromptForMasterKeyPassword
+                    };
                     break;
                 default:
                     dataSource = this.CreateDefaultPrivateVaultDataSource();
@@ -204,10 +222,16 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// <summary>
         /// Opens the session; the logged user becomes <see cref="SecurityManager.UserInfoID"/>.
         /// </summary>
-        public virtual void Login()
+        public virtual void Login() => this.LoginAs(true, Environment.UserName);
+
+        /// <summary>
+        /// Ends a sign-in: when <paramref name="logged"/>, <paramref name="userName"/> becomes the logged user.
+        /// </summary>
+        protected void LoginAs(bool logged, string userName)
         {
-            this.IsLogged = true;
-            SecurityManager.UserInfoID = SecurityManager.ToUserInfoID(Environment.UserName);
+            this.IsLogged = logged;
+            if (logged)
+                SecurityManager.UserInfoID = SecurityManager.ToUserInfoID(userName);
         }
 
         /// <summary>
@@ -245,17 +269,50 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         {
         }
 
+        /// <summary>
+        /// <paramref name="password"/>, or with <paramref name="prompt"/> the key the user gives once through
+        /// <see cref="UIService.PromptForMasterKey"/>.
+        /// </summary>
+        protected System.Security.SecureString GetMasterKey(string password, bool prompt)
+        {
+            if (!prompt)
+                return string.IsNullOrEmpty(password) ? null : StringUtils.ToSecureString(password);
+
+            if (!askedMasterKeys.TryGetValue(this.ContentPath, out var masterKey))
+                askedMasterKeys[this.ContentPath] = masterKey = StringUtils.ToSecureString(UIService.PromptForMasterKey(this.Name) ?? throw new UserCancelConnectionException());
+            return masterKey;
+        }
+
+        /// <summary>
+        /// A wrong master key raises the cipher's or the reader's error and is asked again next time.
+        /// </summary>
         protected internal virtual string ReadContent()
         {
             string path = this.ContentPath;
-            return File.Exists(path) ? File.ReadAllText(path) : null;
+            if (!File.Exists(path))
+                return null;
+
+            var masterKey = this.MasterKey;
+            try
+            {
+                return masterKey == null ? File.ReadAllText(path) : SerializeConnections(SecureRdmFile.Load(path, masterKey));
+            }
+            catch
+            {
+                askedMasterKeys.Remove(path);
+                throw;
+            }
         }
 
         protected internal virtual void WriteContent(string content)
         {
             string path = this.ContentPath;
+            var masterKey = this.MasterKey;
             Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllText(path, content ?? string.Empty);
+            if (masterKey == null)
+                File.WriteAllText(path, content ?? string.Empty);
+            else
+                SecureRdmFile.Save(path, DeserializeConnections(content), masterKey);
         }
 
         public static Connection[] DeserializeConnections(string content)

@@ -19,10 +19,9 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
 
         protected override string StoragePath => CloudDrive.GetFilePath(RDMOManager.LoggedUserName, this.FileName);
 
-        public override void Login()
-        {
-            RDMOManager.Login();
-        }
+        protected override System.Security.SecureString MasterKey => this.GetMasterKey(this.MasterKeyPassword, this.PromptForMasterKeyPassword);
+
+        public override void Login() => this.LoginAs(RDMOManager.Login(), RDMOManager.LoggedUserName);
 
         /// <summary>
         /// The old-style vault is the data folder's PrivateVault.xml, shared by the users of this machine.

@@ -9,5 +9,10 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
     public partial class HubConnectionDataSource : BaseConnectionDataSource
     {
         protected override string StoragePath => Path.Combine(ApplicationManager.DataFolder, "DataSources", this.ID + ".xml");
+
+        /// <summary>
+        /// Signs the data source's user in to the cloud account.
+        /// </summary>
+        public override void Login() => this.LoginAs(new RDMOManager.CloudManagerWrapper().Login(this.UserName), this.UserName);
     }
 }

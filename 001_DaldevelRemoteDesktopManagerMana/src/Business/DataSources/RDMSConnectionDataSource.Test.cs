@@ -21,6 +21,20 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         public RDMSClient Client => new RDMSClient(this);
 
         /// <summary>
+        /// The data source's user on the server; %username% stands for the user of this machine.
+        /// </summary>
+        private string ServerUserName => Regex.Replace(this.UserName, "%username%", Environment.UserName, RegexOptions.IgnoreCase);
+
+        /// <summary>
+        /// Logs on through <see cref="Client"/>; the server's user becomes the logged user.
+        /// </summary>
+        public override void Login()
+        {
+            this.Client.TouchProxy();
+            this.LoginAs(this.LoggedOn, this.ServerUserName);
+        }
+
+        /// <summary>
         /// The data source's connection to its server.
         /// </summary>
         public class RDMSClient
@@ -33,12 +47,11 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             }
 
             /// <summary>
-            /// Reaches the server and logs the data source's user on; %username% stands for the user of
-            /// this machine.
+            /// Reaches the server and logs the data source's user on.
             /// </summary>
             public void TouchProxy()
             {
-                string userName = Regex.Replace(this.dataSource.UserName, "%username%", Environment.UserName, RegexOptions.IgnoreCase);
+                string userName = this.dataSource.ServerUserName;
                 this.dataSource.LoggedOn = RDMSServer.Login(this.dataSource.Server, userName, this.dataSource.Password);
 
                 if (!this.dataSource.LoggedOn && !this.dataSource.TestLoginMode)
