@@ -8,6 +8,7 @@ using Daldevel.RemoteDesktopManager.Business.DataSources;
 using Daldevel.RemoteDesktopManager.Kernel;
 using Daldevel.RemoteDesktopManager.Managers;
 using Daldevel.Stubs;
+using Daldevel.Utils;
 using Xunit;
 
 // Tests share the data folder setting and the managers' static state, so they run one at a time.
@@ -82,6 +83,62 @@ namespace Tests.Library
         }
 
         [Fact]
+        public void A1_OnlineDriveDataSourceListsTheVaultOfItsSignedInUser()
+        {
+            Open();
+            var dataSource = new DaldevelOnlineDriveConnectionDataSource { FileName = "Main.dod" };
+            ConnectionManager.DataSource = dataSource;
+            CloudSignIn.CompleteSignIn("tester");
+            dataSource.Login();
+
+            PrivateConnectionManager.SaveConnectionContent(BaseConnectionDataSource.SerializeConnections(new[] { Entry("Mine") }));
+
+            Assert.Equal(SecurityManager.ToUserInfoID("tester"), SecurityManager.UserInfoID);
+            Assert.Equal("Mine", PrivateConnectionManager.Connections.Single().Name);
+        }
+
+        [Fact]
+        public void A1_ClearingTheOfflineCacheDropsThePrivateVaultCopy()
+        {
+            var dataSource = Open();
+            UseOnlineDrive(dataSource);
+            dataSource.CreatePrivateVaultDataSource().SaveConnections(new[] { Entry("Old") });
+            PrivateConnectionManager.Refresh();
+
+            OfflineManager.ClearCache(dataSource);
+            dataSource.IsOffline = true;
+            PrivateConnectionManager.Refresh();
+
+            Assert.Empty(PrivateConnectionManager.Connections);
+        }
+
+        [Fact]
+        public void A1_MasterKeyEncryptsTheStoredVaultAndAlwaysAskAsksThroughTheUIService()
+        {
+            var dataSource = Open();
+            UseOnlineDrive(dataSource);
+            dataSource.PrivateVaultMasterKeyPassword = "secret";
+            dataSource.CreatePrivateVaultDataSource().SaveConnections(new[] { Entry("Locked") });
+
+            Assert.Equal("Locked", SecureRdmFile.Load(CloudDrive.GetFilePath("tester", "Vault.dod"), StringUtils.ToSecureString("secret")).Single().Name);
+            Assert.Equal("Locked", PrivateConnectionManager.Connections.Single().Name);
+
+            dataSource.PrivateVaultPromptForMasterKeyPassword = true;
+            var handler = UIService.MasterKeyPromptHandler;
+            try
+            {
+                UIService.MasterKeyPromptHandler = name => "wrong";
+                Assert.True(ErrorManager.HandleError(Record.Exception(() => dataSource.CreatePrivateVaultDataSource().GetConnections())));
+                UIService.MasterKeyPromptHandler = name => name == "Vault.dod" ? "secret" : null; // asked again
+                Assert.Equal("Locked", dataSource.CreatePrivateVaultDataSource().GetConnections().Single().Name);
+            }
+            finally
+            {
+                UIService.MasterKeyPromptHandler = handler;
+            }
+        }
+
+        [Fact]
         public void A2_PrivateEntryFoundByIdAmongGroupsAndChildren()
         {
             var child = Entry("Admin");
@@ -153,6 +210,44 @@ namespace Tests.Library
         }
 
         [Fact]
+        public void A5_ServerDataSourceIsLoggedOnlyWhenTheServerAcceptsTheUser()
+        {
+            Open();
+            XmlFileHelper.Save("RDMSUsers.xml", new List<RDMSServer.User> { new RDMSServer.User { UserName = "alice", Password = "right" } });
+            var server = new RDMSConnectionDataSource { Server = RDMSConnectionDataSource.DefaultServerName, UserName = "alice", Password = "wrong" };
+            ConnectionManager.DataSource = server;
+
+            Assert.Throws<RDMSLoginException>(server.Login);
+            Assert.False(server.IsLogged || PrivateConnectionManager.IsReady);
+            Assert.Empty(PrivateConnectionManager.Connections);
+
+            server.Password = "right";
+            server.Login();
+            Assert.True(server.IsLogged && PrivateConnectionManager.IsReady);
+            Assert.Equal(SecurityManager.ToUserInfoID("alice"), SecurityManager.UserInfoID);
+        }
+
+        [Fact]
+        public void A5_HubAndDriveDataSourcesAreLoggedOnlyThroughTheirSignIn()
+        {
+            Open();
+            var hub = new HubConnectionDataSource { UserName = "tester" };
+            var personal = new HubPersonalConnectionDataSource { UserName = "tester" };
+            var drive = new GoogleDriveConnectionDataSource { Username = "jane" };
+            hub.Login();
+            drive.Login();
+            Assert.False(hub.IsLogged || drive.IsLogged);
+
+            CloudSignIn.CompleteSignIn("tester");
+            drive.GoogleDriveConnection.RefreshToken = "refresh-1";
+            hub.Login();
+            personal.Login();
+            drive.Login();
+            Assert.True(hub.IsLogged && personal.IsLogged && drive.IsLogged);
+            Assert.Equal(SecurityManager.ToUserInfoID("jane"), SecurityManager.UserInfoID);
+        }
+
+        [Fact]
         public void A6_PrivateKeyIsResolvedThroughItsReferenceAndApplied()
         {
             var dataSource = Open();
@@ -168,6 +263,22 @@ namespace Tests.Library
             Assert.Equal("KEY", entry.Terminal.PrivateKeyData);
             Assert.Equal(string.Empty, entry.PrivateKeyConnectionID);
             Assert.True(PrivateKeyManager.SupportPrivateKey(entry));
+        }
+
+        [Fact]
+        public void A6_FtpEntryWithSshKeyCredentialsGetsTheReferencedKey()
+        {
+            var dataSource = Open();
+            var holder = new Connection { ConnectionType = ConnectionType.SSHShell };
+            holder.Terminal.PrivateKeyData = "KEY";
+            dataSource.SaveConnections(new[] { holder });
+            ConnectionManager.LoadConnections(dataSource);
+            var ftp = new Connection { ConnectionType = ConnectionType.FTP, PrivateKeyConnectionID = holder.ID.ToString() };
+            ftp.Credentials.CredentialType = CredentialResolverConnectionType.SshPublicKey;
+
+            PrivateKeyManager.ApplyPrivateKey(ftp);
+
+            Assert.Equal("KEY", ftp.Ftp.PrivateKeyData);
         }
 
         [Fact]
