@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Security.Cryptography;
 
 namespace Daldevel.RemoteDesktopManager.Managers
 {
@@ -9,12 +8,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
     {
         /// <summary>
         /// Accepts the errors a data source meets when its store cannot be reached or read (files,
-        /// network, sign-in, XML, a wrong master key); others are faults of the program and are left to the caller.
+        /// network, sign-in, XML); others are faults of the program and are left to the caller.
         /// </summary>
         public static bool HandleError(Exception e)
         {
             return e is IOException || e is UnauthorizedAccessException || e is WebException || e is InvalidOperationException
-                || e is RDMSLoginException || e is UserCancelConnectionException || e is CryptographicException;
+                || e is RDMSLoginException || e is UserCancelConnectionException;
         }
     }
 }

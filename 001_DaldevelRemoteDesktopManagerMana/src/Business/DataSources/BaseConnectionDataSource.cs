@@ -284,7 +284,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         }
 
         /// <summary>
-        /// A wrong master key raises the cipher's or the reader's error and is asked again next time.
+        /// A file the master key does not open raises <see cref="UnauthorizedAccessException"/>; an asked key is asked again.
         /// </summary>
         protected internal virtual string ReadContent()
         {
@@ -297,10 +297,10 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
             {
                 return masterKey == null ? File.ReadAllText(path) : SerializeConnections(SecureRdmFile.Load(path, masterKey));
             }
-            catch
+            catch (Exception e) when (masterKey != null && !(e is IOException))
             {
                 askedMasterKeys.Remove(path);
-                throw;
+                throw new UnauthorizedAccessException("The master key does not open " + Path.GetFileName(path) + ".", e);
             }
         }
 
