@@ -12,7 +12,8 @@ namespace Daldevel.RemoteDesktopManager.Managers
         /// </summary>
         public static bool HandleError(Exception e)
         {
-            return e is IOException || e is UnauthorizedAccessException || e is WebException || e is InvalidOperationException;
+            return e is IOException || e is UnauthorizedAccessException || e is WebException || e is InvalidOperationException
+                || e is RDMSLoginException || e is UserCancelConnectionException;
         }
     }
 }
