@@ -211,5 +211,37 @@ namespace Tests.Client
             Assert.Equal(new[] { "Files", "Web" }, Names(SecureRdmFile.Load(path, StringUtils.ToSecureString("s3cret"))));
             Assert.ThrowsAny<Exception>(() => SecureRdmFile.Load(path, StringUtils.ToSecureString("wrong")));
         }
+
+        [Fact]
+        public void B12_CreateAccountLinkOpensTheAccountPage()
+        {
+            var stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs"));
+            Environment.SetEnvironmentVariable("PATH", stubs + ":" + Environment.GetEnvironmentVariable("PATH"));
+            var window = new RDMOBackupSubscriptionWindow();
+            Get<LinkButton>(window, "lnkCreateAccount").Click();
+            var opened = XmlFileHelper.PathOf("OpenedUrls.txt");
+            for (int i = 0; i < 100 && !File.Exists(opened); i++)
+                System.Threading.Thread.Sleep(50);
+            Assert.Contains("account", File.ReadAllText(opened));
+            window.Destroy();
+        }
+
+        [Fact]
+        public void B13_BackupWhileSignedOutShowsTheErrorInsteadOfThrowing()
+        {
+            RDMOManager.Logout();
+            Assert.Single(Messages(() => global::Client.Program.Main(new[] { "Backup" })));
+            CloudSignIn.CompleteSignIn("tester");
+            Assert.Empty(Messages(() => global::Client.Program.Main(new[] { "Backup" })));
+            Assert.Single(BackupManager.GetHistory("Office"));
+        }
+
+        [Fact]
+        public void B13_BackupStartCountsChildrenAsTheWizardDoes()
+        {
+            ConnectionManager.Connections[0].Children = new[] { new Connection { Name = "Child" } };
+            global::Client.Program.Main(new[] { "Backup" });
+            Assert.Equal(3, BackupManager.GetHistory("Office").Single().EntryCount);
+        }
     }
 }

@@ -97,6 +97,7 @@ namespace Client.Windows
             SetControlStates();
         }
 
+        [GLib.ConnectBefore]
         private void OnCreateAccount(object sender, ActivateLinkArgs args)
         {
             ActionManager.CreateRDMOAccount();

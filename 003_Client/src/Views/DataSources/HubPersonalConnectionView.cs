@@ -92,6 +92,7 @@ namespace Client.Views.DataSources
         /// Opens account creation through ActionManager, in addition to the Uri set on the link
         /// button.
         /// </summary>
+        [GLib.ConnectBefore]
         private void OnCreateAccount(object sender, Gtk.ActivateLinkArgs args)
         {
             ActionManager.CreateRDMOAccount();
