@@ -19,7 +19,15 @@ namespace Client
                 return;
             }
 
-            Run(new DataSourceEditorWindow(dataSource), w => $"Name: {dataSource.Name}");
+            try
+            {
+                Run(new DataSourceEditorWindow(dataSource), w => $"Name: {dataSource.Name}");
+            }
+            catch (NotSupportedException e)
+            {
+                // A data source kind without an editor view.
+                UIManager.ShowErrorMessage(e.Message);
+            }
         }
     }
 }

@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using Client.Windows;
-using Client.Windows.MyAccountSettings;
-using Gtk;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Business;
 using Daldevel.RemoteDesktopManager.Business.DataSources;
@@ -17,31 +15,10 @@ namespace Client
     public static partial class Program
     {
         /// <summary>
-        /// Puts the entry editor and the CyberArk account dialog behind the library's UI service.
-        /// </summary>
-        private static void RegisterEntries()
-        {
-            LibraryUIService.ConnectionEditorHandler = ConnectionEditorWindow.Edit;
-            LibraryUIService.CyberArkMyAccountSettingsHandler = () =>
-            {
-                var window = new CyberArkMyAccountSettingsWindow();
-                try
-                {
-                    return window.Run() == (int)ResponseType.Ok;
-                }
-                finally
-                {
-                    window.Destroy();
-                }
-            };
-        }
-
-        /// <summary>
         /// "Entry NAME": edits the current data source's entry NAME in the entry editor.
         /// </summary>
         private static void OpenEntry(string name)
         {
-            RegisterEntries();
             var connection = ConnectionManager.Connections.FirstOrDefault(c => c.Name == name);
             if (connection == null)
             {
@@ -92,7 +69,6 @@ namespace Client
 
         private static void ImportItems(string fileName)
         {
-            RegisterEntries();
             var window = new ImportItemsWindow();
             window.LoadItems(ReadImportItems(fileName));
             Run(window, w => "Imported: " + string.Join(", ", w.SelectedImportItems.Select(i => i.Name)), w => Import(w.SelectedImportItems, w.ChangeID));

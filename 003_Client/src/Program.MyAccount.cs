@@ -4,18 +4,16 @@ using Client.Windows.MyAccountSettings;
 using Client.Windows.Options.ExcludedTypes;
 using Daldevel.RemoteDesktopManager;
 using Daldevel.RemoteDesktopManager.Managers;
-using LibraryUIService = Daldevel.RemoteDesktopManager.Kernel.UIService;
 
 namespace Client
 {
     public static partial class Program
     {
         /// <summary>
-        /// "PMProMyAccountSettingsWindow [select]": the token list, its editor behind the library's UI service.
+        /// "PMProMyAccountSettingsWindow [select]": the token list.
         /// </summary>
         private static void ShowPMProAccounts(string[] args)
         {
-            LibraryUIService.PMProAccountEditorHandler = PMProAccountEditorWindow.Show;
             Run(new PMProMyAccountSettingsWindow(args.Contains("select")), null);
         }
 

@@ -232,6 +232,13 @@ namespace Tests.Client
         }
 
         [Fact]
+        public void DataSourceWithoutAnEditorViewGetsAMessage()
+        {
+            Add(new XmlConnectionDataSource { Name = "Local" });
+            Assert.Equal(new[] { "No editor for a XmlConnectionDataSource." }, Messages(() => global::Client.Program.Main(new[] { "DataSource", "Local" })));
+        }
+
+        [Fact]
         public void C5_TestConnectionSucceedsForAKnownUserAndFailsForAWrongPassword()
         {
             XmlFileHelper.Save("RDMSUsers.xml", new List<RDMSServer.User> { new RDMSServer.User { UserName = "bob", Password = "pw" } });

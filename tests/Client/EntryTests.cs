@@ -264,6 +264,31 @@ namespace Tests.Client
         }
 
         [Fact]
+        public void D6_Ftp_ChangedPasswordIsDated()
+        {
+            Open(new XmlConnectionDataSource(), new Connection { Name = "Files", ConnectionType = ConnectionType.NativeFtp });
+            var (editor, page) = Edit<NativeFtpConnectionSettingsView>(ConnectionManager.Connections[0]);
+            Gui.Get<Entry>(page, "txtHost").Text = "ftp.local";
+            Gui.Get<Entry>(page, "txtUsername").Text = "bob";
+            Gui.Get<Entry>(page, "txtPassword").Text = "new";
+
+            Assert.True(editor.Save());
+            Assert.Equal("0 days ago", Saved("Files").PasswordAgoLabel);
+        }
+
+        [Fact]
+        public void D6_Ftp_PasswordIsNotRevealedWhereTheDataSourceDisablesIt()
+        {
+            var files = new Connection { Name = "Files", ConnectionType = ConnectionType.NativeFtp };
+            Open(new XmlConnectionDataSource(), files);
+            ConnectionManager.DataSource = new DaldevelOnlineDriveConnectionDataSource { DisableRevealPassword = true };
+            var (_, page) = Edit<NativeFtpConnectionSettingsView>(files);
+
+            ((ToggleButton)Gui.Get<Button>(page, "butRevealPassword")).Active = true;
+            Assert.False(Gui.Get<Entry>(page, "txtPassword").Visibility);
+        }
+
+        [Fact]
         public void D6_Ftp_CredentialSourceOfAnotherPageEmptiesTheOwnCredentials()
         {
             var files = new Connection { Name = "Files", ConnectionType = ConnectionType.FtpRDM };
@@ -359,6 +384,14 @@ namespace Tests.Client
             GLib.Source.Remove(id);
 
             Assert.Equal(("root@web", "42_1"), (Gui.Get<Entry>(page, "txtAccount").Text, Gui.Get<string>(page, "selectedAccountID")));
+        }
+
+        [Fact]
+        public void D_EntryEditorIsBehindTheLibraryWithoutTheEntryStart()
+        {
+            Open(new XmlConnectionDataSource(), new Connection { Name = "Web" });
+            GLib.Idle.Add(() => { Gui.Open<ConnectionEditorWindow>().Respond(ResponseType.Ok); return false; });
+            Assert.True(UIService.ShowConnectionEditor(new ConnectionEditorParameters { Connection = ConnectionManager.Connections[0] }).Edited);
         }
 
         [Fact]

@@ -13,7 +13,6 @@ using Daldevel.Utils;
 using Gtk;
 using Xunit;
 using static Tests.Client.Gui;
-using LibraryUIService = Daldevel.RemoteDesktopManager.Kernel.UIService;
 
 namespace Tests.Client
 {
@@ -189,6 +188,17 @@ namespace Tests.Client
         }
 
         [Fact]
+        public void B20_ValidatedMessageNamesTheAccount()
+        {
+            var window = new GoogleDriveMyAccountSettingsWindow();
+            Text(window, "txtGoogleUsername", "bob@example.com");
+            File.WriteAllText(XmlFileHelper.PathOf("GoogleDriveSignIn.txt"), "refresh-1");
+            Get<Button>(window, "butValidateGoogleDrive").Click();
+            Assert.Contains("bob@example.com", Get<Label>(window, "lblAccountStatusDescription").Text);
+            window.Destroy();
+        }
+
+        [Fact]
         public void B22_OnePasswordNeedsAllThreeFields()
         {
             var window = new OnePasswordMyAccountSettingWindow();
@@ -208,7 +218,6 @@ namespace Tests.Client
         [Fact]
         public void B23_PMProTokensAreAddedInTheEditorAndSaved()
         {
-            LibraryUIService.PMProAccountEditorHandler = PMProAccountEditorWindow.Show;
             DataSourceManager.UserSettings.PMProTokenArray = new[] { new PMProToken { UserName = "ann", Workstation = "ws1" } };
             var window = new PMProMyAccountSettingsWindow(false);
             string[] messages = null;

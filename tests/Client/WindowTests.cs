@@ -171,6 +171,13 @@ namespace Tests.Client
         }
 
         [Fact]
+        public void B6_StartTakesRememberWithoutAMode()
+        {
+            GLib.Idle.Add(() => { Open<PasswordManagementTwoFactorLoginWindow>().Respond(ResponseType.Cancel); return false; });
+            Assert.Equal(0, Program.Main(new[] { "PasswordManagementTwoFactorLoginWindow", "remember" }));
+        }
+
+        [Fact]
         public void B6_HeaderFollowsTheMode()
         {
             var expected = new (PasswordManagerAccessTwoFactorMode? Key, string Value)[]
@@ -211,6 +218,15 @@ namespace Tests.Client
             Assert.Equal(ResponseType.Ok, response);
             Assert.Equal(new[] { "AAA:False", "BBB:True", "CCC:True" }, window.OTPRecoveryCodes.Select(c => c.Code + ":" + c.IsValid));
             Assert.NotSame(codes[0], window.OTPRecoveryCodes[0]);
+        }
+
+        [Fact]
+        public void B7_AddRefusesTheEmptyCodeFromTheStart()
+        {
+            var window = new RecoveryCodesWindow(Codes());
+            Call(window, "OnAdd");
+            Assert.False(Get<Button>(window, "butOkAdd").Sensitive);
+            window.Destroy();
         }
 
         [Fact]

@@ -19,7 +19,7 @@ namespace Daldevel.RemoteDesktopManager.Properties
         public static string PrivateKeyMustBeInWalletImportFormat => "The private key must be in Wallet Import Format.";
         public static string SecretKeyIsRequired => "The secret key is required.";
         public static string TheAAMCredentialIsRequired => "The AAM credential is required.";
-        public static string TheAccountHasBeenValidatedShouldWorkProperly => "The account has been validated and should work properly.";
+        public static string TheAccountHasBeenValidatedShouldWorkProperly => "The account {0} has been validated and should work properly.";
         public static string TheAccountNotValidatedYet => "The account has not been validated yet.";
         public static string TheApplicationIDIsRequired => "The application ID is required.";
         public static string TheCyberArkIntegrationRequiresAtLeastASiteLicense => "The CyberArk integration requires at least a site license.";

@@ -1,5 +1,8 @@
 using LibraryUIService = Daldevel.RemoteDesktopManager.Kernel.UIService;
+using Client.Windows;
+using Client.Windows.MyAccountSettings;
 using Daldevel.RemoteDesktopManager.Kernel;
+using Gtk;
 
 namespace Client.Kernel
 {
@@ -14,6 +17,20 @@ namespace Client.Kernel
             LibraryUIService.ValidationMessageHandler = UIManager.ShowValidationMessage;
             LibraryUIService.ConfirmationMessageHandler = UIManager.ShowConfirmationMessage;
             ActionService.BrowseCredentialsHandler = connections => ActionManager.BrowseCredentials(connections);
+            LibraryUIService.ConnectionEditorHandler = ConnectionEditorWindow.Edit;
+            LibraryUIService.PMProAccountEditorHandler = PMProAccountEditorWindow.Show;
+            LibraryUIService.CyberArkMyAccountSettingsHandler = () =>
+            {
+                var window = new CyberArkMyAccountSettingsWindow();
+                try
+                {
+                    return window.Run() == (int)ResponseType.Ok;
+                }
+                finally
+                {
+                    window.Destroy();
+                }
+            };
         }
     }
 }

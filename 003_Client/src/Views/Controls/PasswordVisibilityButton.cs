@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using Daldevel.RemoteDesktopManager.Business;
+using Daldevel.RemoteDesktopManager.Business.DataSources;
+using Daldevel.RemoteDesktopManager.Managers;
 using Client.Helpers;
 using Gtk;
 
@@ -25,14 +27,15 @@ namespace Client.Views.Controls
         }
 
         /// <summary>
-        /// The entry whose secrets the button shows.
+        /// The entry whose secrets the button shows, unless its data source disables revealing passwords.
         /// </summary>
         public Connection Connection { get; set; }
 
         private void SetVisibility()
         {
+            bool reveal = this.Active && !(this.Connection != null && ConnectionManager.DataSource is DaldevelOnlineDriveConnectionDataSource { DisableRevealPassword: true });
             foreach (var entry in this.entries.Where(e => e != null))
-                entry.Visibility = this.Active;
+                entry.Visibility = reveal;
         }
     }
 }

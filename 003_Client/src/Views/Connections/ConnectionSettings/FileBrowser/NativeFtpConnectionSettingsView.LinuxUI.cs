@@ -516,7 +516,10 @@ namespace Client.Views.Connections.ConnectionSettings.FileBrowser
             // credential mode or from the always-ask setting. In that case an empty string is
             // stored rather than whatever text the box still holds.
             connection.Ftp.UserName = txtUsername.Sensitive ? txtUsername.Text : string.Empty;
+            string password = connection.Ftp.Password;
             connection.Ftp.Password = txtPassword.Sensitive ? txtPassword.Text : string.Empty;
+            if (connection.Ftp.Password != password)
+                connection.PasswordChanged = DateTime.Now;
             // The password prompt is forced whenever the password box is empty, even with the
             // checkbox off. When the checkbox is insensitive its state is ignored and only the
             // empty-password rule applies.
