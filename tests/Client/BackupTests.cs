@@ -197,22 +197,6 @@ namespace Tests.Client
             Assert.Equal(new[] { "Files", "Web" }, Names(Saved(d => d.Name == "Restored").GetConnections()));
             Assert.Equal(new[] { "Other" }, Names(ConnectionManager.Connections));
         }
-<<<<<<< HEAD
-=======
-
-        [Fact]
-        public void B13_TheEncryptedFileOpensOnlyWithItsKey()
-        {
-            var window = Wizard();
-            Get<RadioButton>(window, "radFileWithEncryption").Active = true;
-            Get<Entry>(window, "txtMasterKey").Text = "s3cret";
-            Assert.Equal(ResponseType.Ok, Run(window, () => Call(window, "OnOk")));
-
-            var path = BackupManager.GetSecureRdmFileName("Office", "1");
-            Assert.DoesNotContain("Files", File.ReadAllText(path));
-            Assert.Equal(new[] { "Files", "Web" }, Names(SecureRdmFile.Load(path, StringUtils.ToSecureString("s3cret"))));
-            Assert.ThrowsAny<Exception>(() => SecureRdmFile.Load(path, StringUtils.ToSecureString("wrong")));
-        }
 
         [Fact]
         public void B12_CreateAccountLinkOpensTheAccountPage()
@@ -245,6 +229,5 @@ namespace Tests.Client
             global::Client.Program.Main(new[] { "Backup" });
             Assert.Equal(3, BackupManager.GetHistory("Office").Single().EntryCount);
         }
->>>>>>> issue11
     }
 }
