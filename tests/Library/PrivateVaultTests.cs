@@ -202,6 +202,10 @@ namespace Tests.Library
             server.Login();
             Assert.True(server.IsLogged && PrivateConnectionManager.IsReady);
             Assert.Equal(SecurityManager.ToUserInfoID("alice"), SecurityManager.UserInfoID);
+
+            server.Password = "wrong";
+            Assert.Throws<RDMSLoginException>(server.Login);
+            Assert.False(server.IsLogged);
         }
 
         [Fact]

@@ -30,6 +30,7 @@ namespace Daldevel.RemoteDesktopManager.Business.DataSources
         /// </summary>
         public override void Login()
         {
+            this.IsLogged = false;
             this.Client.TouchProxy();
             this.LoginAs(this.LoggedOn, this.ServerUserName);
         }
