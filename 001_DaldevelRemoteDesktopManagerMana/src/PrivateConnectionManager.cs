@@ -378,11 +378,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 return tempNotLoggedPrivateDataSource;
             }
 
-            // A new private data source is created on every call and replaces any cached one for
-            // this data source id.
-            privateDataSources[dataSource.ID] = dataSource.CreatePrivateVaultDataSource();
+            // The private data source is created once for this data source id and logged user,
+            // and the cached one is returned after.
+            if (!privateDataSources.TryGetValue(dataSource.ID, out var privateDataSource) || privateDataSource.RepositoryID != SecurityManager.UserInfoID.Value)
+                privateDataSources[dataSource.ID] = privateDataSource = dataSource.CreatePrivateVaultDataSource();
 
-            return privateDataSources[dataSource.ID];
+            return privateDataSource;
         }
 
         /// <summary>
@@ -543,10 +544,9 @@ namespace Daldevel.RemoteDesktopManager.Managers
                                 ConnectionManager.LoadConnections(dataSource); //Hack, refresh cache with new private vault system. Private Vault should have its own data source.
                                 dataSource.ConnectionCacheID = dataSource.GetConnectionCacheID();
                                 OfflineManager.Save(dataSource);
+                                connections = dataSource.Engine.ConnectionsCache;
                             }
 
-                            // Holds the array read before migration; entries loaded again by
-                            // migration are not marked below.
                             if (connections.IsNullOrEmpty())
                                 return;
 

@@ -175,6 +175,8 @@ namespace Tests.Library
             var dataSource = Open();
 
             Assert.IsType<PrivateVaultXmlConnectionDataSource>(PrivateConnectionManager.GetPrivateDataSource(dataSource));
+            PrivateConnectionManager.PrivateDataSource.IsInBatch = true;
+            Assert.True(PrivateConnectionManager.PrivateDataSource.IsInBatch); // the same one while the user stays logged
             Assert.True(PrivateConnectionManager.IsSupported() && PrivateConnectionManager.IsReady && !PrivateConnectionManager.IsReadOnly);
             Assert.False(PrivateConnectionManager.IsCurrent);
             UIService.ViewMode = ViewMode.PrivateVault;
@@ -337,6 +339,7 @@ namespace Tests.Library
 
             dataSource.PrivateVaultConnectionType = PrivateVaultConnectionType.ExistingFile;
             dataSource.PrivateVaultFileName = "Vault.dod";
+            PrivateConnectionManager.ClearDataSources();
             PrivateConnectionManager.Refresh(); // signed out: the drive cannot be read
             Assert.True(PrivateConnectionManager.IsLoaded);
 
@@ -367,7 +370,7 @@ namespace Tests.Library
             Assert.Null(new PrivateVaultXmlConnectionDataSource().GetConnections());
             Assert.Equal(new[] { migrated.ID.ToString(), old.ID.ToString() }, ConnectionOverrideManager.ConnectionUserOverrides.Select(o => o.PersonalCredentialConnectionID));
             Assert.Equal(migrated.ID.ToString(), ConnectionOverrideManager.ConnectionLocalOverrides.Single().PersonalCredentialConnectionID);
-            Assert.Equal(migrated.ID, PrivateConnectionManager.Connections.Single().ID);
+            Assert.Equal((migrated.ID, true, SecurityManager.UserInfoID), PrivateConnectionManager.Connections.Select(c => (c.ID, c.IsPrivate, (Guid?)c.RepositoryID)).Single());
 
             new PrivateVaultXmlConnectionDataSource().SaveConnections(new[] { Entry("Later") });
             PrivateConnectionManager.Refresh();
