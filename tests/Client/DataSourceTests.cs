@@ -382,9 +382,27 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void C9_OfflineModeAndCredentialPromptAreSavedForTheCurrentDataSource()
+        public void C8_EditedVariableReplacesItsRowAndTheOthersStay()
         {
-            var dataSource = ConnectionManager.DataSource = new RDMSConnectionDataSource { Name = "S" };
+            var dataSource = ConnectionManager.DataSource = new XmlConnectionDataSource { Name = "L" };
+            var settings = dataSource.GetDataSourceSettings().Clone();
+            settings.DataSourceVariables = new[] { "$A$", "$B$", "$C$" }.Select(n => new DataSourceVariable { Name = n, Value = "1" }).ToArray();
+            DataSourceManager.SaveDataSourceSettings(dataSource, settings);
+            var page = new CustomVariablesDataSourceSettingsView(dataSource);
+            Get<TreeView>(page, "tvCustomVariables").Selection.SelectPath(new TreePath("0"));
+
+            GLib.Idle.Add(() => { Get<Entry>(Open<EditDataSourceVariablesWindow>(), "txtValue").Text = "2"; Get<Button>(Open<EditDataSourceVariablesWindow>(), "butOk").Click(); return false; });
+            Call(page, "OnEdit");
+            Assert.True(page.Save());
+
+            Assert.Equal(new[] { "$B$=1", "$C$=1", "$A$=2" }, StoredSettings(dataSource).DataSourceVariables.Select(v => v.Name + "=" + v.Value));
+        }
+
+        [Fact]
+        public void C9_OfflineModeAndCredentialPromptAreSavedForTheEditedDataSource()
+        {
+            var current = ConnectionManager.DataSource = new XmlConnectionDataSource { Name = "L" };
+            var dataSource = new RDMSConnectionDataSource { Name = "S" };
             var page = new OfflineDataSourceSettingsView(dataSource);
             var prompt = Get<CheckButton>(page, "chkPromptForCredentialsBeforeGoingOffline");
             Assert.True(prompt.Visible);
@@ -396,6 +414,7 @@ namespace Tests.Client
 
             Assert.Equal(OfflineMode.NoExpiration, StoredSettings(dataSource).OfflineMode);
             Assert.Equal(PromptForOfflinePassword.Yes, StoredSettings(dataSource).PromptForOfflinePassword);
+            Assert.Equal(OfflineMode.Cache, StoredSettings(current).OfflineMode);
         }
 
         [Fact]

@@ -91,7 +91,11 @@ namespace Tests.Client
             var web = DataEntry("Web", DataEntryConnectionType.Web);
             web.Group = "Sites";
             Open(new XmlConnectionDataSource(), web, other);
+            var folders = new List<object>();
+            Gui.Get<ListStore>(Edit<DataEntryGeneralSettingsView>(DataEntry("")).Page, "folderStore").Foreach((model, path, iter) => { folders.Add(model.GetValue(iter, 0)); return false; });
+            Assert.Equal(new object[] { "Sites", "Work", "" }, folders); // a new entry with no name yet is offered every folder
             var (editor, page) = Edit<DataEntryGeneralSettingsView>(ConnectionManager.Connections.Single(c => c.Name == "Web"));
+            Assert.True(editor.Save()); // its own folder is chosen
 
             Gui.Get<Entry>(page, "txtName").Text = "Portal";
             Select(Gui.Get<ComboBox>(page, "cbFolderList"), "Work", 0);
@@ -230,7 +234,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void D6_FtpPage_SavesTheServerAndBecomesAnFtpEntry()
+        public void D6_FtpPage_SavesTheServerAndKeepsTheEntryType()
         {
             var files = new Connection { Name = "Files", ConnectionType = ConnectionType.NativeFtp };
             files.Ftp.UseProxy = true;
@@ -251,7 +255,7 @@ namespace Tests.Client
 
             Assert.True(editor.Save());
             var saved = Saved("Files");
-            Assert.Equal(ConnectionType.FtpRDM, saved.ConnectionType);
+            Assert.Equal(ConnectionType.NativeFtp, saved.ConnectionType);
             Assert.Equal(("ftp.local", 21, "bob", "secret", false), (saved.Ftp.Host, saved.Ftp.Port, saved.Ftp.UserName, saved.Ftp.Password, saved.Ftp.AlwaysAskForPassword));
             // Proxy off resets to no proxy on 3128, tunnel off to port 22, no security clears TLS.
             Assert.Equal((FtpProxyType.NoProxy, 3128, ""), (saved.Ftp.ProxyType, saved.Ftp.ProxyPort, saved.Ftp.ProxyUrl ?? ""));

@@ -249,6 +249,7 @@ namespace Tests.Client
             Assert.True(Get<ComboBox>(window, "cbCredential").Visible);
             Assert.Equal(new[] { MsgResources.CredentialIsRequired }, Ok(window));
             Assert.False(File.Exists(XmlFileHelper.PathOf("UserSettings.xml")));
+            Assert.NotEqual(CredentialMode.Linked, DataSourceManager.UserSettings.PasswordstateCredentialMode);
 
             Select(Get<ComboBox>(window, "cbCredential"), ConnectionManager.Connections.Single(c => c.Name == "Admin"));
             Text(window, "txtUsername", "typed");

@@ -21,7 +21,7 @@ namespace Daldevel.RemoteDesktopManager.Business
     }
 
     /// <summary>
-    /// The FTP entry a native FTP entry becomes once saved; edited on the same page.
+    /// An FTP entry edited on the same page as native FTP entries.
     /// </summary>
     public partial class FtpRDMConnectionTypeDescriptor : NativeFtpConnectionTypeDescriptor
     {

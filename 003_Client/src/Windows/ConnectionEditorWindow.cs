@@ -40,7 +40,7 @@ namespace Client.Windows
             IEnumerable<IConnectionTypeDescriptor> descriptors;
             if (this.connection.ConnectionType == ConnectionType.DataEntry)
             {
-                AddPage(new DataEntryGeneralSettingsView(this.connection, this.connection.Group), this.connection.ConnectionTypeName);
+                AddPage(new DataEntryGeneralSettingsView(this.connection), this.connection.ConnectionTypeName);
                 descriptors = this.connection.DataEntry.ConnectionTypeInfos.Select(info => DataEntryConnectionTypeManager.Find(info.DataEntryConnectionType, info.SubConnectionType)).ToArray();
             }
             else

@@ -127,23 +127,21 @@ namespace Client.Windows.MyAccountSettings
 
             CredentialMode mode = (CredentialMode)storeCredentialsMode.GetValue(itr, 1);
 
+            // Linked mode needs a selected credential; nothing is written to the settings before.
+            if (mode == CredentialMode.Linked && SelectedCredential == null)
+            {
+                UIManager.ShowWarningMessage(MsgResources.CredentialIsRequired);
+                return;
+            }
+
             DataSourceManager.UserSettings.PasswordstateCredentialMode = mode;
             // Manual fields are kept only in Manual mode; any other mode stores them as empty
             // strings.
             DataSourceManager.UserSettings.PasswordstateUsername = mode == CredentialMode.Manual ? txtUsername.Text : String.Empty;
             DataSourceManager.UserSettings.PasswordstateDomain = mode == CredentialMode.Manual ? txtDomain.Text : String.Empty;
             DataSourceManager.UserSettings.PasswordstatePassword = mode == CredentialMode.Manual ? txtPassword.Text : String.Empty;
-            // The ID is stored only in Linked mode; with no selection it becomes an empty string,
-            // which the check below rejects.
+            // The ID is stored only in Linked mode.
             DataSourceManager.UserSettings.PasswordstateCredentialID = DataSourceManager.UserSettings.PasswordstateCredentialMode == CredentialMode.Linked ? SelectedCredential?.ID.ToString() ?? String.Empty : String.Empty;
-
-            // The mode and fields have already been written to the settings object before this
-            // check; returning here skips only the save.
-            if (mode == CredentialMode.Linked && string.IsNullOrWhiteSpace(DataSourceManager.UserSettings.PasswordstateCredentialID))
-            {
-                UIManager.ShowWarningMessage(MsgResources.CredentialIsRequired);
-                return;
-            }
 
             DataSourceManager.SaveUserSettings();
 

@@ -122,13 +122,13 @@ namespace Client.Views.Connections.DataEntrySettings
 
                 foreach (string groupName in groupConnections.Select(conn => conn.Group).Distinct().ToArray())
                 {
-                    // Folders whose path ends with this entry's name are left out, so an empty
-                    // name excludes every folder.
-                    if (!groupName.EndsWith(connection.Name))
+                    // Folders whose path ends with this entry's name are left out; an empty name
+                    // leaves out none.
+                    if (connection.Name == string.Empty || !groupName.EndsWith(connection.Name))
                     {
                         var group = folderStore.AppendValues(groupName);
 
-                        if (groupName == selectedGroup)
+                        if (groupName == (selectedGroup ?? connection.Group))
                         {
                             cbFolderList.SetActiveIter(group);
                         }

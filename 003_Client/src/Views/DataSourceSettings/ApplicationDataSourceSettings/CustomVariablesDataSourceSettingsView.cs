@@ -169,17 +169,19 @@ namespace Client.Views.DataSourceSettings.ApplicationDataSourceSettings {
             try {
                 if ((Gtk.ResponseType)variableWindow.Run() == Gtk.ResponseType.Ok) {
                     // Rows are matched by Name and Value, not by reference, so every row with that
-                    // same pair is removed.
+                    // same pair is removed, once Foreach is done with the store.
+                    var matches = new List<Gtk.TreeIter>();
                     this.storeCustomVariables.Foreach((model, path, iter) => {
                         if (((DataSourceVariable)model.GetValue(iter, MODEL_VALUE_COLUMN_ID)).Name == dataSourceVariable.Name && ((DataSourceVariable)model.GetValue(iter, MODEL_VALUE_COLUMN_ID)).Value == dataSourceVariable.Value) {
-                            // Removing during Foreach moves iter to the next row, which Foreach
-                            // may then skip; two matching rows next to each other might not both
-                            // be removed.
-                            this.storeCustomVariables.Remove(ref iter);
+                            matches.Add(iter);
                         }
 
                         return false;
                     });
+                    foreach (var match in matches) {
+                        var iter = match;
+                        this.storeCustomVariables.Remove(ref iter);
+                    }
 
                     //Only at this point are we sure we want to add this DataSourceVariable
                     this.storeCustomVariables.AppendValues(variableWindow.DataSourceVariable.Name, variableWindow.DataSourceVariable.Value, variableWindow.DataSourceVariable.Description, variableWindow.DataSourceVariable);

@@ -114,9 +114,7 @@ namespace Client.Views.DataSourceSettings.ApplicationDataSourceSettings {
             dataSourceSettings.PromptForOfflinePassword = this.chkPromptForCredentialsBeforeGoingOffline.Active ? PromptForOfflinePassword.Yes : PromptForOfflinePassword.No;
             dataSourceSettings.PromptForTwoFactorBeforeGoingOffline = this.chkPromptForTwoFactorBeforeGoingOffline.Active;
 
-            // Saves to ConnectionManager.DataSource, not to the page's dataSource, even though the
-            // clone came from the page's dataSource.
-            DataSourceManager.SaveDataSourceSettings(ConnectionManager.DataSource, dataSourceSettings);
+            DataSourceManager.SaveDataSourceSettings(this.dataSource, dataSourceSettings);
 
             return true;
         }

@@ -440,14 +440,10 @@ namespace Client.Views.Connections.ConnectionSettings.FileBrowser
                 return false;
             }
 
-            // A NativeFtp entry is converted to FtpRDM on save, and FtpRDM entries are saved as
-            // they are. Any other connection type has its FTP fields blanked and returns early, so
-            // proxy, tunnel, key and the fields this page does not show are never written for it.
-            if (connection.ConnectionType == ConnectionType.NativeFtp)
-            {
-                connection.ConnectionType = ConnectionType.FtpRDM;
-            }
-            else if (connection.ConnectionType != ConnectionType.FtpRDM)
+            // NativeFtp and FtpRDM entries keep their type. Any other connection type has its FTP
+            // fields blanked and returns early, so proxy, tunnel, key and the fields this page does
+            // not show are never written for it.
+            if (connection.ConnectionType != ConnectionType.NativeFtp && connection.ConnectionType != ConnectionType.FtpRDM)
             {
                 // This early return still reports success, so the caller treats a cleared foreign
                 // entry as saved.
