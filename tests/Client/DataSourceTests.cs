@@ -81,13 +81,13 @@ namespace Tests.Client
             var editor = new DataSourceEditorWindow(dataSource);
             var view = Get<DODConnectionView>(editor, "view");
             Get<Entry>(view, "txtUsername").Text = "alice";
-            Get<Entry>(view, "txtFilename").Text = "vault.DOD";
+            Get<Entry>(view, "txtFilename").Text = "vault";
 
             Ok(editor);
 
             var stored = Stored(dataSource);
             Assert.Equal("alice", stored.UserName);
-            Assert.Equal("vault.DOD.dod", stored.FileName);
+            Assert.Equal("vault.dod", stored.FileName);
         }
 
         [Fact]

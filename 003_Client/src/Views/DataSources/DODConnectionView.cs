@@ -333,9 +333,8 @@ namespace Client.Views.DataSources
                 return false;
             }
             // A missing extension is appended, so validation also changes the filename box. For
-            // example, "vault" becomes "vault.dod". The check is case-sensitive, so "vault.DOD"
-            // becomes "vault.DOD.dod".
-            if (!this.txtFilename.Text.EndsWith(".dod"))
+            // example, "vault" becomes "vault.dod"; "vault.DOD" is kept.
+            if (!this.txtFilename.Text.EndsWith(".dod", StringComparison.OrdinalIgnoreCase))
             {
                 this.txtFilename.Text += ".dod";
             }

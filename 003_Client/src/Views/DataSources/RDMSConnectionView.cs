@@ -310,14 +310,11 @@ namespace Client.Views.DataSources
         }
 
         /// <summary>
-        /// The return value of SaveTemp is ignored. Validation runs again here, so an invalid form
-        /// shows its message twice and skips the test.
+        /// The test runs only on a clone that SaveTemp filled whole.
         /// </summary>
         private void OnTestConnection(object sender, EventArgs args)
         {
-            SaveTemp();
-
-            if (ValidateDataSource()) {
+            if (SaveTemp()) {
                 try {
                     // Test login mode is set on the clone only. A login exception is swallowed,
                     // which suggests the login path reports its own errors; any other exception

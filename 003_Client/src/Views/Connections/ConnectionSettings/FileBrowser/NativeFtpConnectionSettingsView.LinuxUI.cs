@@ -782,8 +782,9 @@ namespace Client.Views.Connections.ConnectionSettings.FileBrowser
         private void SetControlStates()
         {
             // This is the same Sensitive flag that Save reads to decide whether to keep the
-            // password. Changing the rule here changes what gets stored.
-            txtPassword.Sensitive = !ConnectionManager.DataSourceSettings.DisableSharedPassword && !chkAlwaysAskPassword.Active;
+            // password. Changing the rule here changes what gets stored. A credential of another
+            // page (see OptionChanged) keeps it insensitive.
+            txtPassword.Sensitive = txtUsername.Sensitive && !ConnectionManager.DataSourceSettings.DisableSharedPassword && !chkAlwaysAskPassword.Active;
             lblPassword.Sensitive = butRevealPassword.Sensitive = butPasswordGenerator.Sensitive = txtPassword.Sensitive;
 
             infoTextViewPrivateKey.Visible = chkUseSshAuthenticationAgent.Active;
