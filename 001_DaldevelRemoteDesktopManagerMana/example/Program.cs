@@ -87,7 +87,7 @@ namespace Example
             RDMOManager.Login();
             dataSource.PrivateVaultConnectionType = PrivateVaultConnectionType.ExistingFile;
             dataSource.PrivateVaultFileName = "Vault.dod";
-            PrivateConnectionManager.Refresh();
+            PrivateConnectionManager.ClearDataSources();
             PrivateConnectionManager.Refresh();
             Print("  Connections", PrivateConnectionManager.Connections);
             Console.WriteLine("  drive files: " + string.Join(", ", CloudDrive.GetFileNames(RDMOManager.LoggedUserName)) + "; old vault left: " + File.Exists(Path.Combine(ApplicationManager.DataFolder, "PrivateVault.xml")));
