@@ -18,7 +18,7 @@ using static Tests.Client.Gui;
 namespace Tests.Client
 {
     /// <summary>
-    /// Online backup jobs B12 (subscription) and B13 (history and restore wizard), then their rules.
+    /// The online backup subscription, history and restore wizard, then their rules.
     /// </summary>
     public class BackupTests
     {
@@ -61,7 +61,7 @@ namespace Tests.Client
         private static BaseConnectionDataSource Saved(Func<BaseConnectionDataSource, bool> match) => XmlFileHelper.Load<List<BaseConnectionDataSource>>("DataSources.xml").Single(match);
 
         [Fact]
-        public void B12_SignInPickTheBackupAndSaveItsName()
+        public void SignInPickTheBackupAndSaveItsName()
         {
             BackupManager.BackupForce(this.dataSource, ConnectionManager.Connections, 2);
             RDMOManager.Logout();
@@ -86,7 +86,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B12_PickingANameNeedsSignInAndAPaidSubscription()
+        public void PickingANameNeedsSignInAndAPaidSubscription()
         {
             var window = new RDMOBackupSubscriptionWindow();
             var select = Get<Button>(window, "butSelectBackupName");
@@ -102,7 +102,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B12_NameIsSavedAndTheBackupTypeDefaultsOnlyWithAName()
+        public void NameIsSavedAndTheBackupTypeDefaultsOnlyWithAName()
         {
             var window = new RDMOBackupSubscriptionWindow();
             Get<Entry>(window, "txtBackupName").Text = string.Empty;
@@ -118,7 +118,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B13_ABackupIsListedAndRestoresToTheCurrentDataSource()
+        public void ABackupIsListedAndRestoresToTheCurrentDataSource()
         {
             BackupManager.BackupForce(this.dataSource, new[] { RootConnectionManager.RootConnection }.Concat(ConnectionManager.Connections).ToArray(), 2);
             SetEntries("Other");
@@ -143,7 +143,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B13_OkNeedsAHistoryAndTheTargetsInputAndTheMasterKeyFollowsTheFileOption()
+        public void OkNeedsAHistoryAndTheTargetsInputAndTheMasterKeyFollowsTheFileOption()
         {
             var empty = new RDMOBackupRestoreWizardWindow(null);
             empty.Show();
@@ -175,7 +175,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B13_BackupBeforeRestoreKeepsTheReplacedEntries()
+        public void BackupBeforeRestoreKeepsTheReplacedEntries()
         {
             var window = Wizard();
             Assert.Equal(ResponseType.Ok, Run(window, () => Call(window, "OnOk")));
@@ -187,7 +187,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B13_RestoreToANewDataSourceDefinesItWithTheBackupsEntries()
+        public void RestoreToANewDataSourceDefinesItWithTheBackupsEntries()
         {
             var window = Wizard();
             Get<RadioButton>(window, "radAddNewDataSource").Active = true;
@@ -199,7 +199,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B12_CreateAccountLinkOpensTheAccountPage()
+        public void CreateAccountLinkOpensTheAccountPage()
         {
             var stubs = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs"));
             Environment.SetEnvironmentVariable("PATH", stubs + ":" + Environment.GetEnvironmentVariable("PATH"));
@@ -213,7 +213,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B13_BackupWhileSignedOutShowsTheErrorInsteadOfThrowing()
+        public void BackupWhileSignedOutShowsTheErrorInsteadOfThrowing()
         {
             RDMOManager.Logout();
             Assert.Single(Messages(() => global::Client.Program.Main(new[] { "Backup" })));
@@ -223,7 +223,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B13_BackupStartCountsChildrenAsTheWizardDoes()
+        public void BackupStartCountsChildrenAsTheWizardDoes()
         {
             ConnectionManager.Connections[0].Children = new[] { new Connection { Name = "Child" } };
             global::Client.Program.Main(new[] { "Backup" });

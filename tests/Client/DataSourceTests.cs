@@ -22,7 +22,7 @@ using static Tests.Client.Gui;
 namespace Tests.Client
 {
     /// <summary>
-    /// Data source views C1–C6 in the data source editor and settings pages C7–C10, then their rules.
+    /// Data source views in the data source editor and settings pages in the settings window, then their rules.
     /// </summary>
     public class DataSourceTests
     {
@@ -75,7 +75,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void C1_DriveDataSourceIsStoredWithTheDodSuffix()
+        public void DriveDataSourceIsStoredWithTheDodSuffix()
         {
             var dataSource = Add(new DaldevelOnlineDriveConnectionDataSource { Name = "Drive" });
             var editor = new DataSourceEditorWindow(dataSource);
@@ -91,7 +91,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void C1_BrowseListsTheDriveFilesAndTakesThePickedOne()
+        public void BrowseListsTheDriveFilesAndTakesThePickedOne()
         {
             CloudSignIn.CompleteSignIn("alice");
             File.WriteAllText(CloudDrive.GetFilePath("alice", "My Vault.dod"), string.Empty);
@@ -106,7 +106,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void C1_NameAndAValidFileNameAreRequired()
+        public void NameAndAValidFileNameAreRequired()
         {
             var view = new DODConnectionView(new DaldevelOnlineDriveConnectionDataSource(), false);
             var name = Get<Entry>(view, "txtName");
@@ -120,7 +120,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void C1_ApplicationPasswordOnlyInItsModeAndPromptOnlyInTheDefaultOne()
+        public void ApplicationPasswordOnlyInItsModeAndPromptOnlyInTheDefaultOne()
         {
             var dataSource = new DaldevelOnlineDriveConnectionDataSource { Name = "D", FileName = "a.dod", ApplicationPassword = "old" };
             var view = new DODConnectionView(dataSource, false);
@@ -138,7 +138,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void C1_OfflineCacheTurnsDirtyWhenTheFileOrTheOfflineOptionChanges()
+        public void OfflineCacheTurnsDirtyWhenTheFileOrTheOfflineOptionChanges()
         {
             var dataSource = new DaldevelOnlineDriveConnectionDataSource { Name = "D", FileName = "a.dod", OfflineMode = OfflineMode.Manually };
             var view = new DODConnectionView(dataSource, false);
@@ -158,7 +158,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void C2_ValidatedAccountIsStoredOnlyOnSaveAndClearingDropsIt()
+        public void ValidatedAccountIsStoredOnlyOnSaveAndClearingDropsIt()
         {
             File.WriteAllText(XmlFileHelper.PathOf("GoogleDriveSignIn.txt"), "token-1");
             var dataSource = new GoogleDriveConnectionDataSource { Name = "GD" };
@@ -178,7 +178,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void C3_BrowseHostPicksOneOfTheAccountsHubs()
+        public void BrowseHostPicksOneOfTheAccountsHubs()
         {
             CloudSignIn.CompleteSignIn("alice");
             XmlFileHelper.Save(Path.Combine("Cloud", "Hubs", "alice.xml"), new List<UserService> { new UserService { Name = "Team", Url = "https://team.hub.example" } });
@@ -193,7 +193,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void C3_CancelledSignInKeepsTheHostWhichIsTrimmedAndRequired()
+        public void CancelledSignInKeepsTheHostWhichIsTrimmedAndRequired()
         {
             var dataSource = new HubConnectionDataSource { Name = "H", UserName = "bob", HubHost = "https://old.example", AutoRefreshInterval = 30 };
             var view = new HubConnectionView(dataSource, false);
@@ -212,7 +212,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void C4_PersonalHubIsStoredAndNeedsAUserAndAnOfflineOneOpensReadOnly()
+        public void PersonalHubIsStoredAndNeedsAUserAndAnOfflineOneOpensReadOnly()
         {
             var dataSource = Add(new HubPersonalConnectionDataSource { Name = "P" });
             var editor = new DataSourceEditorWindow(dataSource);
@@ -239,7 +239,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void C5_TestConnectionSucceedsForAKnownUserAndFailsForAWrongPassword()
+        public void TestConnectionSucceedsForAKnownUserAndFailsForAWrongPassword()
         {
             XmlFileHelper.Save("RDMSUsers.xml", new List<RDMSServer.User> { new RDMSServer.User { UserName = "bob", Password = "pw" } });
             var dataSource = Add(new RDMSConnectionDataSource { Name = "S", UserName = "bob" });
@@ -258,7 +258,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void C5_ServerMustBeAWebAddressOnThisMachine()
+        public void ServerMustBeAWebAddressOnThisMachine()
         {
             var view = new RDMSConnectionView(new RDMSConnectionDataSource { Name = "S", UserName = "bob" }, false);
             var host = Get<ComboBox>(view, "cbHost").Entry;
@@ -268,7 +268,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void C5_OfflineCopyIsClearedWhenTheUserChangesUnlessNotCaching()
+        public void OfflineCopyIsClearedWhenTheUserChangesUnlessNotCaching()
         {
             var dataSource = new RDMSConnectionDataSource { Name = "S", Server = "https://localhost/", UserName = "bob" };
             var copy = XmlFileHelper.PathOf(Path.Combine("Offline", dataSource.OfflineKey + ".xml"));
@@ -293,7 +293,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void C6_OnlyAnExistingFileKeepsTheVaultFileAndAnAskedKeyIsNotStored()
+        public void OnlyAnExistingFileKeepsTheVaultFileAndAnAskedKeyIsNotStored()
         {
             var dataSource = new RDMSConnectionDataSource { PrivateVaultFileName = "old.dod", PrivateVaultMasterKeyPassword = "key" };
             var vault = new PrivateVaultDataSourceView(dataSource);
@@ -311,7 +311,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void C6_BrowsedVaultFileGetsTheDodSuffix()
+        public void BrowsedVaultFileGetsTheDodSuffix()
         {
             CloudSignIn.CompleteSignIn("alice");
             File.WriteAllText(CloudDrive.GetFilePath("alice", "Team"), string.Empty);
@@ -325,7 +325,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void C7_ApplicationSettingsAreSavedByTheSettingsWindow()
+        public void ApplicationSettingsAreSavedByTheSettingsWindow()
         {
             var dataSource = ConnectionManager.DataSource = new RDMSConnectionDataSource { Name = "S" };
             var window = new DataSourceSettingsWindow(dataSource);
@@ -343,7 +343,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void C7_ReconnectOnActivityNeedsALockTriggerAndNoGoingOffline()
+        public void ReconnectOnActivityNeedsALockTriggerAndNoGoingOffline()
         {
             var dataSource = ConnectionManager.DataSource = new XmlConnectionDataSource { Name = "L" };
             var page = new ApplicationsDataSourceSettingsView(dataSource);
@@ -365,7 +365,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void C8_VariablesAreReplacedOnSaveSoADeletedOneIsDropped()
+        public void VariablesAreReplacedOnSaveSoADeletedOneIsDropped()
         {
             var dataSource = ConnectionManager.DataSource = new XmlConnectionDataSource { Name = "L" };
             var settings = dataSource.GetDataSourceSettings().Clone();
@@ -382,7 +382,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void C8_EditedVariableReplacesItsRowAndTheOthersStay()
+        public void EditedVariableReplacesItsRowAndTheOthersStay()
         {
             var dataSource = ConnectionManager.DataSource = new XmlConnectionDataSource { Name = "L" };
             var settings = dataSource.GetDataSourceSettings().Clone();
@@ -399,7 +399,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void C9_OfflineModeAndCredentialPromptAreSavedForTheEditedDataSource()
+        public void OfflineModeAndCredentialPromptAreSavedForTheEditedDataSource()
         {
             var current = ConnectionManager.DataSource = new XmlConnectionDataSource { Name = "L" };
             var dataSource = new RDMSConnectionDataSource { Name = "S" };
@@ -418,7 +418,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void C10_DefaultTemplatePathIsSaved()
+        public void DefaultTemplatePathIsSaved()
         {
             var dataSource = ConnectionManager.DataSource = new XmlConnectionDataSource { Name = "L" };
             var page = new PathsDataSourceSettingsView(dataSource);

@@ -23,7 +23,7 @@ using Xunit;
 namespace Tests.Client
 {
     /// <summary>
-    /// Entry pages D1–D7 in the entry editor and the import B11, then the rules they rest on.
+    /// Entry pages in the entry editor and the import, then the rules they rest on.
     /// </summary>
     public class EntryTests
     {
@@ -85,7 +85,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void D1_GeneralPage_SavesNameFolderAndDisplayOfTheEntry()
+        public void GeneralPage_SavesNameFolderAndDisplayOfTheEntry()
         {
             var other = new Connection { Name = "Mail", Group = "Work" };
             var web = DataEntry("Web", DataEntryConnectionType.Web);
@@ -108,7 +108,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void D1_DisplayModes_ExternalOnlyForTypesSupportingIt()
+        public void DisplayModes_ExternalOnlyForTypesSupportingIt()
         {
             Open(new XmlConnectionDataSource(), DataEntry("Card", DataEntryConnectionType.CreditCard));
             var (_, page) = Edit<DataEntryGeneralSettingsView>(ConnectionManager.Connections[0]);
@@ -119,7 +119,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void D2_CreditCardPage_SavesTheCard()
+        public void CreditCardPage_SavesTheCard()
         {
             var card = DataEntry("Card", DataEntryConnectionType.CreditCard);
             card.DataEntry.UnsafeCreditCardPin = "1234";
@@ -138,7 +138,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void D2_CreditCard_ClearedWhenTheEntryIsNoLongerACard()
+        public void CreditCard_ClearedWhenTheEntryIsNoLongerACard()
         {
             Open(new XmlConnectionDataSource());
             var entry = DataEntry("Door", DataEntryConnectionType.DoorCode);
@@ -153,7 +153,7 @@ namespace Tests.Client
         [Theory]
         [InlineData(WIF)]
         [InlineData("KwdMAjGmerYanjeui5SHS7JkmpZvVipYvB2LJGU1ZxJwYvP98617")] // compressed
-        public void D3_CryptoPage_SavesAWalletImportFormatKey(string key)
+        public void CryptoPage_SavesAWalletImportFormatKey(string key)
         {
             Open(new XmlConnectionDataSource(), DataEntry("Wallet", DataEntryConnectionType.CryptocurrencyColdStorage));
             var (editor, page) = Edit<CryptoDataEntrySettingsView>(ConnectionManager.Connections[0]);
@@ -169,7 +169,7 @@ namespace Tests.Client
         [InlineData("5HueCGU8rMjxEXxiPuD5BDku4MkFqeZyd4dZ1jvhTVqvbTLvyTK")] // checksum
         [InlineData("1BvBMSEYstWetqTFn5Au4m4GFg7xJaNVN2")] // an address: version byte 0x00
         [InlineData("5HueCGU8rMjxEXxiPuD5BDku4MkFqeZyd4dZ1jvhTVqvbTLvyT0")] // not Base58
-        public void D3_Crypto_KeyNotInWalletImportFormatIsRefused(string key)
+        public void Crypto_KeyNotInWalletImportFormatIsRefused(string key)
         {
             Open(new XmlConnectionDataSource());
             var entry = DataEntry("Wallet", DataEntryConnectionType.CryptocurrencyColdStorage);
@@ -184,7 +184,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void D4_DoorCodePage_AddsAHiddenCodeShownMasked()
+        public void DoorCodePage_AddsAHiddenCodeShownMasked()
         {
             Open(new XmlConnectionDataSource(), DataEntry("Office", DataEntryConnectionType.DoorCode));
             var (editor, page) = Edit<DoorCodeDataEntrySettingsView>(ConnectionManager.Connections[0]);
@@ -203,7 +203,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void D4_DoorCodes_StayHiddenWhereTheDataSourceResolvesSensitiveValues()
+        public void DoorCodes_StayHiddenWhereTheDataSourceResolvesSensitiveValues()
         {
             var office = DataEntry("Office", DataEntryConnectionType.DoorCode);
             office.DataEntry.DoorCodes = new[] { new DataEntryDoorCodeValue { DoorLocation = "Back", DoorCode = "1111" } };
@@ -218,7 +218,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void D5_GoogleDrivePage_SavesTheValidatedAccount()
+        public void GoogleDrivePage_SavesTheValidatedAccount()
         {
             Open(new XmlConnectionDataSource(), new Connection { Name = "Drive", ConnectionType = ConnectionType.GoogleDrive });
             var (editor, page) = Edit<GoogleDriveConnectionSettingsView>(ConnectionManager.Connections[0]);
@@ -234,7 +234,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void D6_FtpPage_SavesTheServerAndKeepsTheEntryType()
+        public void FtpPage_SavesTheServerAndKeepsTheEntryType()
         {
             var files = new Connection { Name = "Files", ConnectionType = ConnectionType.NativeFtp };
             files.Ftp.UseProxy = true;
@@ -264,7 +264,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void D6_Ftp_ChangedPasswordIsDated()
+        public void Ftp_ChangedPasswordIsDated()
         {
             Open(new XmlConnectionDataSource(), new Connection { Name = "Files", ConnectionType = ConnectionType.NativeFtp });
             var (editor, page) = Edit<NativeFtpConnectionSettingsView>(ConnectionManager.Connections[0]);
@@ -277,7 +277,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void D6_Ftp_PasswordIsNotRevealedWhereTheDataSourceDisablesIt()
+        public void Ftp_PasswordIsNotRevealedWhereTheDataSourceDisablesIt()
         {
             var files = new Connection { Name = "Files", ConnectionType = ConnectionType.NativeFtp };
             Open(new XmlConnectionDataSource(), files);
@@ -289,7 +289,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void D6_Ftp_CredentialSourceOfAnotherPageEmptiesTheOwnCredentials()
+        public void Ftp_CredentialSourceOfAnotherPageEmptiesTheOwnCredentials()
         {
             var files = new Connection { Name = "Files", ConnectionType = ConnectionType.FtpRDM };
             files.Ftp.Host = "ftp.local";
@@ -306,7 +306,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void D6_Ftp_OtherEntryTypesHaveTheirFtpFieldsBlanked()
+        public void Ftp_OtherEntryTypesHaveTheirFtpFieldsBlanked()
         {
             Open(new XmlConnectionDataSource());
             var shell = new Connection { Name = "Shell", ConnectionType = ConnectionType.SSHShell };
@@ -325,7 +325,7 @@ namespace Tests.Client
         [InlineData(PrivateKeyType.File, false, "key.pem", "", "phrase")]
         [InlineData(PrivateKeyType.Data, false, "key.pem", "DATA", "phrase")]
         [InlineData(PrivateKeyType.Default, false, "", "", "")]
-        public void D6_Ftp_PrivateKeyKeepsOnlyTheFieldsOfItsType(PrivateKeyType type, bool prompt, string fileName, string data, string passPhrase)
+        public void Ftp_PrivateKeyKeepsOnlyTheFieldsOfItsType(PrivateKeyType type, bool prompt, string fileName, string data, string passPhrase)
         {
             Open(new XmlConnectionDataSource());
             var files = new Connection { Name = "Files", ConnectionType = ConnectionType.FtpRDM };
@@ -342,7 +342,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void D7_CyberArkPage_IsRefusedWithoutASiteLicence()
+        public void CyberArkPage_IsRefusedWithoutASiteLicence()
         {
             var vault = new Connection { Name = "Vault", ConnectionType = ConnectionType.CredentialResolver };
             vault.Credentials.CredentialType = CredentialResolverConnectionType.CyberArk;
@@ -370,7 +370,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B11_Import_AddsTheChosenEntriesWithNewIDs()
+        public void Import_AddsTheChosenEntriesWithNewIDs()
         {
             Open(new XmlConnectionDataSource(), new Connection { Name = "Web", Host = "web.local" });
             var known = new Connection { Name = "Web copy", Host = "web.local", ConnectionType = ConnectionType.RDPConfigured };

@@ -17,7 +17,7 @@ using static Tests.Client.Gui;
 namespace Tests.Client
 {
     /// <summary>
-    /// My account settings windows B14–B25 and the excluded types window B10, then their validation rules.
+    /// My account settings windows and the excluded types window, then their validation rules.
     /// Each window saves the user settings to the data folder, read back here.
     /// </summary>
     public class MyAccountTests
@@ -62,7 +62,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B14_AzureKeyVaultIsSavedOnOk()
+        public void AzureKeyVaultIsSavedOnOk()
         {
             var window = new AzureKeyVaultMyAccountSettingsWindow();
             Text(window, "txtClientId", "client");
@@ -77,7 +77,7 @@ namespace Tests.Client
         [InlineData("BitWarden")]
         [InlineData("DPS")]
         [InlineData("Keeper")]
-        public void B15_B18_B21_PairIsSavedWhenBothOrNoneAreFilled(string name)
+        public void PairIsSavedWhenBothOrNoneAreFilled(string name)
         {
             Func<Dialog> create = () => name == "BitWarden" ? new BitWardenMyAccountSettingsWindow() : name == "DPS" ? new DPSMyAccountSettingsWindow() : (Dialog)new KeeperMyAccountSettingsWindow();
             Func<UserSettings, string> saved = s => name == "BitWarden" ? s.BitwardenUsername + "/" + s.BitwardenPassword : name == "DPS" ? s.DPSUsername + "/" + s.DPSPassword : s.KeeperUsername + "/" + s.KeeperPassword;
@@ -105,7 +105,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B16_CyberArkAimNeedsTheIDAndInManualModeTheThumbprint()
+        public void CyberArkAimNeedsTheIDAndInManualModeTheThumbprint()
         {
             var window = new CyberArkAimMyAccountSettingsWindow();
             var mode = Get<ComboBox>(window, "cbCertificateMode");
@@ -130,7 +130,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B17_CyberArkOffersLocalRSAEntriesAndNeedsOneWhenAppending()
+        public void CyberArkOffersLocalRSAEntriesAndNeedsOneWhenAppending()
         {
             var rsa = new Connection { Name = "Token", ConnectionType = ConnectionType.RSASecurID };
             rsa.Credentials.CredentialType = CredentialResolverConnectionType.LocalDatasource;
@@ -153,7 +153,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B19_DashlaneDeviceIDFollowsTheAccount()
+        public void DashlaneDeviceIDFollowsTheAccount()
         {
             var window = new DashlaneMyAccountSettingsWindow();
             Text(window, "txtUsername", "bob");
@@ -167,7 +167,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B20_GoogleDriveSavesTheValidatedAccount()
+        public void GoogleDriveSavesTheValidatedAccount()
         {
             var window = new GoogleDriveMyAccountSettingsWindow();
             var validate = Get<Button>(window, "butValidateGoogleDrive");
@@ -182,7 +182,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B20_ValidatedMessageNamesTheAccount()
+        public void ValidatedMessageNamesTheAccount()
         {
             var window = new GoogleDriveMyAccountSettingsWindow();
             Text(window, "txtGoogleUsername", "bob@example.com");
@@ -193,7 +193,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B22_OnePasswordNeedsAllThreeFields()
+        public void OnePasswordNeedsAllThreeFields()
         {
             var window = new OnePasswordMyAccountSettingWindow();
             Assert.Equal(new[] { MsgResources.TheUserNameIsRequired }, Ok(window));
@@ -210,7 +210,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B23_PMProTokensAreAddedInTheEditorAndSaved()
+        public void PMProTokensAreAddedInTheEditorAndSaved()
         {
             DataSourceManager.UserSettings.PMProTokenArray = new[] { new PMProToken { UserName = "ann", Workstation = "ws1" } };
             var window = new PMProMyAccountSettingsWindow(false);
@@ -235,7 +235,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B24_PasswordstateLinkedModeNeedsACredential()
+        public void PasswordstateLinkedModeNeedsACredential()
         {
             var credential = new Connection { Name = "Admin", ConnectionType = ConnectionType.Credential };
             Entries(credential, new Connection { Name = "Web", ConnectionType = ConnectionType.Browser });
@@ -268,7 +268,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B25_PleasantWithoutEntrySavesBothGroups()
+        public void PleasantWithoutEntrySavesBothGroups()
         {
             var window = new PleasantPasswordServerMyAccountSettingsWindow(null);
             var ok = Get<Button>(window, "butOk");
@@ -287,7 +287,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B25_PleasantWithEntryWritesOnlyTheGroupsItTakesFromMyAccount()
+        public void PleasantWithEntryWritesOnlyTheGroupsItTakesFromMyAccount()
         {
             DataSourceManager.UserSettings.PleasantPasswordServerWebUrl = "global.local";
             var entry = new CredentialsConnection { UseMyAccountSettingsForHost = false, PleasantPasswordServerWebUrl = "own.local", PleasantPasswordServerPort = 443 };
@@ -315,7 +315,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B10_UntickedTypesAreExcluded()
+        public void UntickedTypesAreExcluded()
         {
             var descriptors = ConnectionTypeManager.GetDescriptors();
             var window = new ExcludedTypeOptionsWindow(descriptors, ItemTypeEnum.Tool) { ExcludedTypes = new[] { "SFTP" } };

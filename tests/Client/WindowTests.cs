@@ -16,14 +16,14 @@ using static Tests.Client.Gui;
 namespace Tests.Client
 {
     /// <summary>
-    /// Jobs B1–B9 and A4 through the Client's windows, then the rules they rest on.
+    /// The Client's windows, and picking a private entry through its browse dialog, then the rules they rest on.
     /// </summary>
     public class WindowTests
     {
         public WindowTests() => Start();
 
         [Fact]
-        public void B1_NewNameIsReturnedOnOk()
+        public void NewNameIsReturnedOnOk()
         {
             var window = new NewNameWindow { OldName = "Server" };
             var ok = Get<Button>(window, "butOk");
@@ -36,7 +36,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B1_OkNeedsTextOtherThanTheOldName()
+        public void OkNeedsTextOtherThanTheOldName()
         {
             var window = new NewNameWindow();
             var ok = Get<Button>(window, "butOk");
@@ -52,7 +52,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B2_PasswordOfTheShownUser()
+        public void PasswordOfTheShownUser()
         {
             var window = new ExternalCredentialsPomptWindow("bob");
             Assert.Equal("bob", Get<Entry>(window, "txtUsername").Text);
@@ -63,7 +63,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B3_ExistingFavoriteFolderIsRefusedThenANewOneTaken()
+        public void ExistingFavoriteFolderIsRefusedThenANewOneTaken()
         {
             FavoriteManager.AddFolder("Work\\Servers");
             var window = new NewFavoriteFolderWindow("Work");
@@ -84,7 +84,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B4_ChosenOptionIsTheResult()
+        public void ChosenOptionIsTheResult()
         {
             var window = new FileExistsWindow("a.txt", FileExistsResult.Retry);
             var ok = Get<Button>(window, "butOk");
@@ -97,7 +97,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B4_ExcludedOptionsAreHiddenAndCancelIsTheDefault()
+        public void ExcludedOptionsAreHiddenAndCancelIsTheDefault()
         {
             var window = new FileExistsWindow("a.txt", FileExistsResult.Retry, FileExistsResult.Rename);
             Assert.False(Get<Button>(window, "butRetry").Visible);
@@ -114,7 +114,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B5_NewVariableIsWrappedInDollars()
+        public void NewVariableIsWrappedInDollars()
         {
             var window = new EditDataSourceVariablesWindow(new[] { new DataSourceVariable { Name = "$A$", Value = "1" } });
             Get<Entry>(window, "txtName").Text = "B_2";
@@ -127,7 +127,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B5_NameMustBeValidAndUnique()
+        public void NameMustBeValidAndUnique()
         {
             var current = new[] { new DataSourceVariable { Name = "$A$", Value = "1", Description = "" }, new DataSourceVariable { Name = "$C$", Value = "3", Description = "" } };
             var window = new EditDataSourceVariablesWindow(current);
@@ -158,7 +158,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B6_CodeIsValidated()
+        public void CodeIsValidated()
         {
             var window = new PasswordManagementTwoFactorLoginWindow(PasswordManagerAccessTwoFactorMode.Duo, true);
             var validate = Get<Button>(window, "butValidate");
@@ -171,14 +171,14 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B6_StartTakesRememberWithoutAMode()
+        public void StartTakesRememberWithoutAMode()
         {
             GLib.Idle.Add(() => { Open<PasswordManagementTwoFactorLoginWindow>().Respond(ResponseType.Cancel); return false; });
             Assert.Equal(0, Program.Main(new[] { "PasswordManagementTwoFactorLoginWindow", "remember" }));
         }
 
         [Fact]
-        public void B6_HeaderFollowsTheMode()
+        public void HeaderFollowsTheMode()
         {
             var expected = new (PasswordManagerAccessTwoFactorMode? Key, string Value)[]
             {
@@ -201,7 +201,7 @@ namespace Tests.Client
         private static RecoveryCodeItem[] Codes() => new[] { new RecoveryCodeItem { Id = "1", Code = "AAA", IsValid = false }, new RecoveryCodeItem { Id = "2", Code = "BBB", IsValid = true } };
 
         [Fact]
-        public void B7_AddedCodeIsReturned()
+        public void AddedCodeIsReturned()
         {
             var codes = Codes();
             var window = new RecoveryCodesWindow(codes);
@@ -220,7 +220,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B7_AddRefusesTheEmptyCodeFromTheStart()
+        public void AddRefusesTheEmptyCodeFromTheStart()
         {
             var window = new RecoveryCodesWindow(Codes());
             Call(window, "OnAdd");
@@ -229,7 +229,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B7_SelectedCodeIsCopiedDisabledAndDeleted()
+        public void SelectedCodeIsCopiedDisabledAndDeleted()
         {
             var window = new RecoveryCodesWindow(Codes());
             var list = Get<TreeView>(window, "listRecoveryCodes");
@@ -252,7 +252,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B8_DropboxSignInEndsTheWait()
+        public void DropboxSignInEndsTheWait()
         {
             var window = new WaitingForDropboxWindow();
 
@@ -261,7 +261,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void B9_WebSignInCompletesOrTimesOut()
+        public void WebSignInCompletesOrTimesOut()
         {
             WebSignIn.Start();
             Assert.Equal(ResponseType.Ok, Run(new WaitingForLucidWindow(), WebSignIn.Complete));
@@ -272,7 +272,7 @@ namespace Tests.Client
         }
 
         [Fact]
-        public void A4_PickedPrivateEntryComesFromTheBrowseDialog()
+        public void PickedPrivateEntryComesFromTheBrowseDialog()
         {
             var first = new Connection { Name = "First", ConnectionType = ConnectionType.Credential };
             var second = new Connection { Name = "Second", ConnectionType = ConnectionType.Credential };

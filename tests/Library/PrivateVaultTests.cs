@@ -17,7 +17,7 @@ using Xunit;
 namespace Tests.Library
 {
     /// <summary>
-    /// Jobs A1–A7 of the managers library, then the rules they rest on.
+    /// The managers library's private vault, private keys and version search, then the rules they rest on.
     /// </summary>
     public class PrivateVaultTests
     {
@@ -52,7 +52,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void A1_XmlVaultEntriesAreListedSortedAndMarkedPrivate()
+        public void XmlVaultEntriesAreListedSortedAndMarkedPrivate()
         {
             Open(Entry("Web", "Servers", Entry("Admin")), Entry("Files", "Servers"));
 
@@ -64,7 +64,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void A1_OnlineDriveVaultIsSavedOfflineMarkedAndReadOffline()
+        public void OnlineDriveVaultIsSavedOfflineMarkedAndReadOffline()
         {
             var dataSource = Open();
             UseOnlineDrive(dataSource);
@@ -83,7 +83,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void A1_OnlineDriveDataSourceListsTheVaultOfItsSignedInUser()
+        public void OnlineDriveDataSourceListsTheVaultOfItsSignedInUser()
         {
             Open();
             var dataSource = new DaldevelOnlineDriveConnectionDataSource { FileName = "Main.dod" };
@@ -98,7 +98,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void A1_ClearingTheOfflineCacheDropsThePrivateVaultCopy()
+        public void ClearingTheOfflineCacheDropsThePrivateVaultCopy()
         {
             var dataSource = Open();
             UseOnlineDrive(dataSource);
@@ -113,7 +113,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void A1_MasterKeyEncryptsTheStoredVaultAndAlwaysAskAsksThroughTheUIService()
+        public void MasterKeyEncryptsTheStoredVaultAndAlwaysAskAsksThroughTheUIService()
         {
             var dataSource = Open();
             UseOnlineDrive(dataSource);
@@ -139,7 +139,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void A2_PrivateEntryFoundByIdAmongGroupsAndChildren()
+        public void PrivateEntryFoundByIdAmongGroupsAndChildren()
         {
             var child = Entry("Admin");
             var web = Entry("Web", "A;B", child);
@@ -156,7 +156,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void A3_ContentIsSavedAndLoadedThroughTheOfflineCache()
+        public void ContentIsSavedAndLoadedThroughTheOfflineCache()
         {
             Open();
             string content = BaseConnectionDataSource.SerializeConnections(new[] { Entry("Saved") });
@@ -170,7 +170,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void A5_StateFollowsSettingsAndViewMode()
+        public void StateFollowsSettingsAndViewMode()
         {
             var dataSource = Open();
 
@@ -189,7 +189,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void A5_ServerDataSourceIsLoggedOnlyWhenTheServerAcceptsTheUser()
+        public void ServerDataSourceIsLoggedOnlyWhenTheServerAcceptsTheUser()
         {
             Open();
             XmlFileHelper.Save("RDMSUsers.xml", new List<RDMSServer.User> { new RDMSServer.User { UserName = "alice", Password = "right" } });
@@ -211,7 +211,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void A5_HubAndDriveDataSourcesAreLoggedOnlyThroughTheirSignIn()
+        public void HubAndDriveDataSourcesAreLoggedOnlyThroughTheirSignIn()
         {
             Open();
             var hub = new HubConnectionDataSource { UserName = "tester" };
@@ -231,7 +231,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void A6_PrivateKeyIsResolvedThroughItsReferenceAndApplied()
+        public void PrivateKeyIsResolvedThroughItsReferenceAndApplied()
         {
             var dataSource = Open();
             var holder = new Connection { Name = "Holder", ConnectionType = ConnectionType.SSHShell };
@@ -249,7 +249,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void A6_FtpEntryWithSshKeyCredentialsGetsTheReferencedKey()
+        public void FtpEntryWithSshKeyCredentialsGetsTheReferencedKey()
         {
             var dataSource = Open();
             var holder = new Connection { ConnectionType = ConnectionType.SSHShell };
@@ -265,7 +265,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void A7_EntriesAreFoundByVersion()
+        public void EntriesAreFoundByVersion()
         {
             var current = Entry("Current");
             current.MetaInformation.Version = "2.4-Beta";
