@@ -163,12 +163,12 @@ namespace Daldevel.RemoteDesktopManager.Managers
 
                 // For an online drive private source, login state comes from the main data source
                 // when that is an RDMO source, otherwise from the private source itself.
-                if (PrivateDataSource is DaldevelOnlineDriveConnectionDataSource sqlDataSource)
+                if (PrivateDataSource is DaldevelOnlineDriveConnectionDataSource onlineDriveDataSource)
                 {
                     if(ConnectionManager.DataSource is RDMOConnectionDataSource)
                         return ConnectionManager.DataSource.IsLogged;
 
-                    return sqlDataSource.IsLogged;
+                    return onlineDriveDataSource.IsLogged;
                 }
 
                 return true;
@@ -329,10 +329,10 @@ namespace Daldevel.RemoteDesktopManager.Managers
                 if (connection.ID == connectionId)
                     return connection;
 
-                foreach (var children in connection.Children)
+                foreach (var child in connection.Children)
                 {
-                    if (children.ID == connectionId)
-                        return children;
+                    if (child.ID == connectionId)
+                        return child;
                 }
             }
 
