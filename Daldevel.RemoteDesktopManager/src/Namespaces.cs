@@ -1,3 +1,3 @@
-// Namespaces the first commit imports where the library has nothing of its own.
+// Namespaces the code imports where the library has nothing of its own.
 namespace Daldevel.RemoteDesktopManager.Attributes { }
 namespace Daldevel.RemoteDesktopManager.Business.DataSources.Base.Connection { }
