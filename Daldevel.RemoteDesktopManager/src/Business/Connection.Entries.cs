@@ -61,10 +61,7 @@ namespace Daldevel.RemoteDesktopManager.Business
     {
         public bool AllowAddEntryInGroup { get; set; } = true;
     }
-}
 
-namespace Daldevel.RemoteDesktopManager.Business
-{
     /// <summary>
     /// Where an entry takes its credentials from; only Default uses the entry's own user name and password.
     /// </summary>
