@@ -93,8 +93,7 @@ namespace Client.Views.DataSourceSettings.ApplicationDataSourceSettings {
                 return null;
             }
 
-            var customVariable = (Daldevel.RemoteDesktopManager.Business.DataSourceVariable)model.GetValue(iter, MODEL_VALUE_COLUMN_ID);
-            return customVariable;
+            return (Daldevel.RemoteDesktopManager.Business.DataSourceVariable)model.GetValue(iter, MODEL_VALUE_COLUMN_ID);
         }
 
         /// <summary>
@@ -139,7 +138,7 @@ namespace Client.Views.DataSourceSettings.ApplicationDataSourceSettings {
         private void OnAdd(object sender, System.EventArgs args) {
             // The current list is passed to the dialog, likely so it can check the new entry
             // against existing ones; a null variable means add.
-            var variableWindow = new EditDataSourceVariablesWindow(this.CustomVariablesList.ToArray(), (DataSourceVariable)null);
+            var variableWindow = new EditDataSourceVariablesWindow(this.CustomVariablesList.ToArray(), null);
             try {
                 if ((Gtk.ResponseType)variableWindow.Run() == Gtk.ResponseType.Ok) {
                     //Only at this point are we sure we want to add this DataSourceVariable
