@@ -154,19 +154,19 @@ namespace Client.Views.Connections.DataEntrySettings
             // Fullscreen and maximized-to-parent are never offered on this page.
             List<ConnectionDisplayMode> excludedModes = new List<ConnectionDisplayMode>(new[] { ConnectionDisplayMode.Fullscreen, ConnectionDisplayMode.MaximizedToParent });
 
-            bool excludeExternal = false;
+            bool supportExternal = false;
             // External is offered only if at least one of the entry's types supports it; one match
             // is enough, so the loop stops early.
             foreach (DataEntryConnectionTypeInfo connectionTypeInfo in this.Connection.DataEntry.ConnectionTypeInfos)
             {
                 if (DataEntryConnectionTypeManager.Find(connectionTypeInfo.DataEntryConnectionType, connectionTypeInfo.SubConnectionType).SupportExternal)
                 {
-                    excludeExternal = true;
+                    supportExternal = true;
                     break;
                 }
             }
 
-            if (!excludeExternal)
+            if (!supportExternal)
             {
                 excludedModes.Add(ConnectionDisplayMode.External);
             }
