@@ -101,7 +101,7 @@ namespace Client.Views.Connections.DataEntrySettings
             // Folder name comes from column 0 of the combo model; a non-string value gives null.
             string strFolder = cbFolderList.Model.GetValue(folderIter, 0) as string;
 
-            this.Connection.Group = strFolder == string.Empty ? string.Empty : strFolder;
+            this.Connection.Group = strFolder;
 
             return true;
         }
