@@ -360,8 +360,7 @@ namespace Client.Views.Connections.CredentialSettings
             if (!this.cbAuthenticationCredentialMode.GetActiveIter(out var iterAuthenticationCredentialMode))
                 return;
 
-            // Column 1 is the value column, the same as COMBOBOX_COLUMN_VALUE.
-            if ((CyberArkAuthenticationCredentialMode)this.storeAuthenticationCredentialMode.GetValue(iterAuthenticationCredentialMode, 1) == CyberArkAuthenticationCredentialMode.AAMCredentials)
+            if ((CyberArkAuthenticationCredentialMode)this.storeAuthenticationCredentialMode.GetValue(iterAuthenticationCredentialMode, COMBOBOX_COLUMN_VALUE) == CyberArkAuthenticationCredentialMode.AAMCredentials)
             {
                 Connection aam = this.AAMConnection;
             

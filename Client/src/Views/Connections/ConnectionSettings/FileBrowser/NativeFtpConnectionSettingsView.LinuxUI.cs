@@ -616,7 +616,7 @@ namespace Client.Views.Connections.ConnectionSettings.FileBrowser
             txtProxyUrl.Text = connection.Ftp.ProxyUrl;
             chkBypassProxyOnLocal.Active = connection.Ftp.ProxyBypassOnLocal;
             portProxy = connection.Ftp.ProxyPort;
-            if (portProxy != 0)
+            if (portProxy != DEFAULT_PROXY_PORT)
             {
                 butProxyPort.Label = connection.Ftp.ProxyPort.ToString();
             }
