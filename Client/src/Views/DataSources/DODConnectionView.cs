@@ -111,8 +111,6 @@ namespace Client.Views.DataSources
             this.txtApplicationPassword.Text = this.dataSource.ApplicationPassword;
             this.chkPromptForCredentials.Active = this.dataSource.AlwaysAskForPassword;
             this.txtFilename.Text = this.dataSource.FileName;
-            this.txtApplicationPassword.Text = this.dataSource.ApplicationPassword;
-            this.chkPromptForCredentials.Active = this.dataSource.AlwaysAskForPassword;
             this.chkAllowOfflineMode.Active = this.dataSource.OfflineMode == OfflineMode.Manually;
             this.chkDisableRevealPassword.Active = this.dataSource.DisableRevealPassword;
             // An interval of zero means auto refresh is off, and Save writes zero back when the
