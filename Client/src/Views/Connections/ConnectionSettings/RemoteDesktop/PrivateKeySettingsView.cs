@@ -67,7 +67,6 @@ namespace Client.Views.Connections.ConnectionSettings.RemoteDesktop
         public void LoadPrivateKey(DataPrivateKey privateKey, Connection connection)
         {
             this.privateKeyConnectionID = privateKey.PrivateKeyConnectionID;
-            this.storePrivateKeyType.Clear();
             EnumHelper.PopulateLocalized<PrivateKeyType>(this.cbPrivateKeyType, value => value == privateKey.PrivateKeyType);
             this.txtPrivateKeyFile.Text = privateKey.PrivateKeyFileName ?? string.Empty;
             this.txtPrivateKeyData.Buffer.Text = privateKey.PrivateKeyData ?? string.Empty;
