@@ -130,10 +130,8 @@ namespace Client.Windows.Options.ExcludedTypes
 				break;
 			}
 			}
-			// Column 4 drives the filter and column 2 the sort; these must match
-			// MODEL_VISIBLE_COLUMN_ID and MODEL_NAME_COLUMN_ID.
-			this.filteredModel.VisibleColumn = 4;
-			this.sortedModel.SetSortColumnId(2, SortType.Ascending);
+			this.filteredModel.VisibleColumn = MODEL_VISIBLE_COLUMN_ID;
+			this.sortedModel.SetSortColumnId(MODEL_NAME_COLUMN_ID, SortType.Ascending);
 			this.txtSearch.PlaceholderText = UIResources.mnuSearch;
 			// FillLists must run before LoadList, because LoadList copies items before clearing it
 			// and re-adding every row.
