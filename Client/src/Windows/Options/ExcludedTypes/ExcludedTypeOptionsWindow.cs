@@ -168,16 +168,15 @@ namespace Client.Windows.Options.ExcludedTypes
 
 		private void FillLists(List<ExcludedTypeOptionsWindow.ExclusionItem> source)
 		{
-			IConnectionTypeDescriptor[] descriptors = this.descriptors;
-			foreach (var c in descriptors)
+			foreach (var descriptor in this.descriptors)
 			{
 				// System types and unsupported types are never listed, so they can never be
 				// excluded here.
-				if (!c.IsSystem && c.IsSupported)
+				if (!descriptor.IsSystem && descriptor.IsSupported)
 				{
-					ExcludedTypeOptionsWindow.ExclusionItem exclusionItem = new ExcludedTypeOptionsWindow.ExclusionItem(c, TemplateManager.CreateDefaultTypeTemplate(c.TypeID, null, true, string.Empty, false));
-                    exclusionItem.SvgName = c.SvgName;
-                    exclusionItem.ImagePaletteType = c.ImagePaletteType;
+					ExcludedTypeOptionsWindow.ExclusionItem exclusionItem = new ExcludedTypeOptionsWindow.ExclusionItem(descriptor, TemplateManager.CreateDefaultTypeTemplate(descriptor.TypeID, null, true, string.Empty, false));
+                    exclusionItem.SvgName = descriptor.SvgName;
+                    exclusionItem.ImagePaletteType = descriptor.ImagePaletteType;
                     source.Add(exclusionItem);
 				}
 			}
@@ -207,8 +206,7 @@ namespace Client.Windows.Options.ExcludedTypes
             // filtered-out type keeps its state.
             storeTypeAvailability.Foreach((ITreeModel model, TreePath path, TreeIter iter) =>
             {
-                object obj = model.GetValue(iter, MODEL_ITEM_COLUMN_ID);
-                ExclusionItem exclusionItem = obj as ExclusionItem;
+                ExclusionItem exclusionItem = model.GetValue(iter, MODEL_ITEM_COLUMN_ID) as ExclusionItem;
                 if (exclusionItem == null)
                 {
                     return false;
@@ -261,8 +259,8 @@ namespace Client.Windows.Options.ExcludedTypes
                 {
                     if ((ExclusionItem)this.storeTypeAvailability.GetValue(iter, MODEL_ITEM_COLUMN_ID) == item)
                     {
-                        bool flag = (bool)this.storeTypeAvailability.GetValue(iter, columnId);
-                        this.storeTypeAvailability.SetValue(iter, columnId, !flag);
+                        bool isChecked = (bool)this.storeTypeAvailability.GetValue(iter, columnId);
+                        this.storeTypeAvailability.SetValue(iter, columnId, !isChecked);
                         break;
                     }
                 }
