@@ -166,7 +166,7 @@ namespace Client.Windows.Options.ExcludedTypes
 			}
 		}
 
-		private void FillLists(List<ExcludedTypeOptionsWindow.ExclusionItem> source)
+		private void FillLists(List<ExcludedTypeOptionsWindow.ExclusionItem> list)
 		{
 			foreach (var descriptor in this.descriptors)
 			{
@@ -177,7 +177,7 @@ namespace Client.Windows.Options.ExcludedTypes
 					ExcludedTypeOptionsWindow.ExclusionItem exclusionItem = new ExcludedTypeOptionsWindow.ExclusionItem(descriptor, TemplateManager.CreateDefaultTypeTemplate(descriptor.TypeID, null, true, string.Empty, false));
                     exclusionItem.SvgName = descriptor.SvgName;
                     exclusionItem.ImagePaletteType = descriptor.ImagePaletteType;
-                    source.Add(exclusionItem);
+                    list.Add(exclusionItem);
 				}
 			}
 		}
@@ -286,7 +286,7 @@ namespace Client.Windows.Options.ExcludedTypes
 		/// The toggle path refers to the sorted view, not the store, so paths are compared against
 		/// sortedModel. Returns null when no row matches.
 		/// </summary>
-		private ExcludedTypeOptionsWindow.ExclusionItem GetAssignmentFromTreeView(string path)
+		private ExcludedTypeOptionsWindow.ExclusionItem GetExclusionItemFromTreeView(string path)
 		{
 			TreeIter iter;
 			if (this.sortedModel.GetIterFirst(out iter))
@@ -319,7 +319,7 @@ namespace Client.Windows.Options.ExcludedTypes
 
 		private void OnToggleAvailable(object sender, ToggledArgs args)
 		{
-            ExclusionItem exclusionItem = this.GetAssignmentFromTreeView(args.Path);
+            ExclusionItem exclusionItem = this.GetExclusionItemFromTreeView(args.Path);
             ModifyColumnCheckboxValue(MODEL_AVAILABLE_COLUMN_ID, exclusionItem);
         }
 
