@@ -32,7 +32,7 @@ namespace Client.Windows.Options.ExcludedTypes
 
 		private readonly List<string> excludedList = new List<string>();
 
-		private readonly List<ExcludedTypeOptionsWindow.ExclusionItem> items = new List<ExcludedTypeOptionsWindow.ExclusionItem>();
+		private readonly List<ExclusionItem> items = new List<ExclusionItem>();
 
 		[Builder.ObjectAttribute]
 		private readonly Gtk.Image imgHeader;
@@ -54,7 +54,7 @@ namespace Client.Windows.Options.ExcludedTypes
 
 		private readonly IConnectionTypeDescriptor[] descriptors;
 
-		private readonly Daldevel.RemoteDesktopManager.ItemTypeEnum itemType;
+		private readonly ItemTypeEnum itemType;
 
 		public string[] ExcludedTypes
 		{
@@ -77,11 +77,11 @@ namespace Client.Windows.Options.ExcludedTypes
 			}
 		}
 
-		public ExcludedTypeOptionsWindow(IConnectionTypeDescriptor[] descriptors, Daldevel.RemoteDesktopManager.ItemTypeEnum itemType) : this(descriptors, itemType, BuilderHelper.CreateBuilder("Windows.Options.ExcludedTypes.ExcludedTypeOptionsWindow"))
+		public ExcludedTypeOptionsWindow(IConnectionTypeDescriptor[] descriptors, ItemTypeEnum itemType) : this(descriptors, itemType, BuilderHelper.CreateBuilder("Windows.Options.ExcludedTypes.ExcludedTypeOptionsWindow"))
 		{
 		}
 
-		private ExcludedTypeOptionsWindow(IConnectionTypeDescriptor[] descriptors, Daldevel.RemoteDesktopManager.ItemTypeEnum itemType, Builder builder) : base(builder.GetObject("MainWidget").Handle)
+		private ExcludedTypeOptionsWindow(IConnectionTypeDescriptor[] descriptors, ItemTypeEnum itemType, Builder builder) : base(builder.GetObject("MainWidget").Handle)
 		{
 			builder.Autoconnect(this);
 			BuilderHelper.Translate(this);
@@ -89,42 +89,42 @@ namespace Client.Windows.Options.ExcludedTypes
 			this.itemType = itemType;
 			switch (this.itemType)
 			{
-			case Daldevel.RemoteDesktopManager.ItemTypeEnum.Contact:
+			case ItemTypeEnum.Contact:
 			{
 				this.imgHeader.Pixbuf = ImageResources.RibbonContactLarge;
 				break;
 			}
-			case Daldevel.RemoteDesktopManager.ItemTypeEnum.CredentialEntry:
+			case ItemTypeEnum.CredentialEntry:
 			{
 				this.imgHeader.Pixbuf = ImageResources.RibbonCredentialsLarge;
 				break;
 			}
-			case Daldevel.RemoteDesktopManager.ItemTypeEnum.Document:
+			case ItemTypeEnum.Document:
 			{
 				this.imgHeader.Pixbuf = ImageResources.RibbonDocumentLarge;
 				break;
 			}
-			case Daldevel.RemoteDesktopManager.ItemTypeEnum.Group:
+			case ItemTypeEnum.Group:
 			{
 				this.imgHeader.Pixbuf = ImageResources.RibbonGroupLarge;
 				break;
 			}
-			case Daldevel.RemoteDesktopManager.ItemTypeEnum.DataEntry:
+			case ItemTypeEnum.DataEntry:
 			{
 				this.imgHeader.Pixbuf = ImageResources.RibbonDataEntryLarge;
 				break;
 			}
-			case Daldevel.RemoteDesktopManager.ItemTypeEnum.Tool:
+			case ItemTypeEnum.Tool:
 			{
 				this.imgHeader.Pixbuf = ImageResources.RibbonSessionToolLarge;
 				break;
 			}
-			case Daldevel.RemoteDesktopManager.ItemTypeEnum.VPN:
+			case ItemTypeEnum.VPN:
 			{
 				this.imgHeader.Pixbuf = ImageResources.RibbonVPNLarge;
 				break;
 			}
-			case Daldevel.RemoteDesktopManager.ItemTypeEnum.Sync:
+			case ItemTypeEnum.Sync:
 			{
 				this.imgHeader.Pixbuf = ImageResources.RibbonSyncLarge;
 				break;
@@ -140,7 +140,7 @@ namespace Client.Windows.Options.ExcludedTypes
 			this.SelectFirstItem();
 		}
 
-		private void AddToList(ExcludedTypeOptionsWindow.ExclusionItem item)
+		private void AddToList(ExclusionItem item)
 		{
             items.Add(item);
             // The order of values must match the column constants; a new row always starts
@@ -152,7 +152,7 @@ namespace Client.Windows.Options.ExcludedTypes
 		/// The parameter shadows the field; the caller must pass a copy, since clearing this.items
 		/// would otherwise empty the array being added.
 		/// </summary>
-		private void LoadList(ExcludedTypeOptionsWindow.ExclusionItem[] items)
+		private void LoadList(ExclusionItem[] items)
 		{
 			if (this.items == null)
 			{
@@ -166,7 +166,7 @@ namespace Client.Windows.Options.ExcludedTypes
 			}
 		}
 
-		private void FillLists(List<ExcludedTypeOptionsWindow.ExclusionItem> list)
+		private void FillLists(List<ExclusionItem> list)
 		{
 			foreach (var descriptor in this.descriptors)
 			{
@@ -174,7 +174,7 @@ namespace Client.Windows.Options.ExcludedTypes
 				// excluded here.
 				if (!descriptor.IsSystem && descriptor.IsSupported)
 				{
-					ExcludedTypeOptionsWindow.ExclusionItem exclusionItem = new ExcludedTypeOptionsWindow.ExclusionItem(descriptor, TemplateManager.CreateDefaultTypeTemplate(descriptor.TypeID, null, true, string.Empty, false));
+					ExclusionItem exclusionItem = new ExclusionItem(descriptor, TemplateManager.CreateDefaultTypeTemplate(descriptor.TypeID, null, true, string.Empty, false));
                     exclusionItem.SvgName = descriptor.SvgName;
                     exclusionItem.ImagePaletteType = descriptor.ImagePaletteType;
                     list.Add(exclusionItem);
@@ -182,7 +182,7 @@ namespace Client.Windows.Options.ExcludedTypes
 			}
 		}
 
-		private bool IsExcluded(ExcludedTypeOptionsWindow.ExclusionItem item)
+		private bool IsExcluded(ExclusionItem item)
 		{
 			if (item == null)
 			{
@@ -250,7 +250,7 @@ namespace Client.Windows.Options.ExcludedTypes
 		/// Flips the checkbox for the row holding this exact item instance, then mirrors the change
 		/// in excludedList for the availability column.
 		/// </summary>
-		private void ModifyColumnCheckboxValue(int columnId, ExcludedTypeOptionsWindow.ExclusionItem item)
+		private void ModifyColumnCheckboxValue(int columnId, ExclusionItem item)
 		{
 			TreeIter iter;
             if (this.storeTypeAvailability.GetIterFirst(out iter))
@@ -286,7 +286,7 @@ namespace Client.Windows.Options.ExcludedTypes
 		/// The toggle path refers to the sorted view, not the store, so paths are compared against
 		/// sortedModel. Returns null when no row matches.
 		/// </summary>
-		private ExcludedTypeOptionsWindow.ExclusionItem GetExclusionItemFromTreeView(string path)
+		private ExclusionItem GetExclusionItemFromTreeView(string path)
 		{
 			TreeIter iter;
 			if (this.sortedModel.GetIterFirst(out iter))
@@ -295,7 +295,7 @@ namespace Client.Windows.Options.ExcludedTypes
 				{
 					if (this.sortedModel.GetPath(iter).ToString() == path)
 					{
-						return (ExcludedTypeOptionsWindow.ExclusionItem)this.sortedModel.GetValue(iter, MODEL_ITEM_COLUMN_ID);
+						return (ExclusionItem)this.sortedModel.GetValue(iter, MODEL_ITEM_COLUMN_ID);
 					}
 				}
 				while (this.sortedModel.IterNext(ref iter));
