@@ -54,12 +54,12 @@ namespace Client.Windows
 
 			// Tree column 0 is the checkbox and keeps its title from the builder file. The other
 			// titles are set here so they get translated.
-			this.treeImports.Columns[1].Title = UIResources.gbName;
-			this.treeImports.Columns[2].Title = UIResources.gbEntryType;
-			this.treeImports.Columns[3].Title = UIResources.gbHost;
-			this.treeImports.Columns[4].Title = UIResources.gbFolder;
-			this.treeImports.Columns[5].Title = UIResources.gbExistingSessions;
-			this.treeImports.Columns[6].Title = UIResources.gbSource;
+			this.treeImports.Columns[TREE_COLUMN_NAME].Title = UIResources.gbName;
+			this.treeImports.Columns[TREE_COLUMN_ENTRYTYPE].Title = UIResources.gbEntryType;
+			this.treeImports.Columns[TREE_COLUMN_HOST].Title = UIResources.gbHost;
+			this.treeImports.Columns[TREE_COLUMN_FOLDER].Title = UIResources.gbFolder;
+			this.treeImports.Columns[TREE_COLUMN_EXISTINGSESSIONS].Title = UIResources.gbExistingSessions;
+			this.treeImports.Columns[TREE_COLUMN_SOURCE].Title = UIResources.gbSource;
 			// Text cells are capped at about 30 characters and ellipsized at the end, so long
 			// hosts or names do not widen the dialog.
 			this.treeImports.Columns.Skip(1).ForEach(column =>
