@@ -51,9 +51,9 @@ namespace Client.Windows.MyAccountSettings
 			SelectCertificateThumbprintWindow window = new SelectCertificateThumbprintWindow();
 			try
 			{
-				// -5 is the GTK value of ResponseType.Ok; any other response leaves the thumbprint
-				// as it was. The window is destroyed in every case.
-				if (window.Run() != -5)
+				// Any response other than Ok leaves the thumbprint as it was. The window is destroyed
+				// in every case.
+				if (window.Run() != (int)ResponseType.Ok)
 				{
 					return;
 				}
