@@ -38,10 +38,10 @@ namespace Client.Windows.MyAccountSettings
 		{
 			// An empty or null result, for example a cancelled generator, leaves the current
 			// password unchanged.
-			string str = UIManager.ShowPasswordGenerator(true, null);
-			if (!string.IsNullOrEmpty(str))
+			string password = UIManager.ShowPasswordGenerator(true, null);
+			if (!string.IsNullOrEmpty(password))
 			{
-				this.txtPassword.Text = str;
+				this.txtPassword.Text = password;
 			}
 		}
 

@@ -75,10 +75,10 @@ namespace Client.Windows.MyAccountSettings
         {
             // An empty or null result, such as a cancelled generator, leaves the current password
             // untouched.
-            string pass = UIManager.ShowPasswordGenerator(true);
-            if (!String.IsNullOrEmpty(pass))
+            string password = UIManager.ShowPasswordGenerator(true);
+            if (!String.IsNullOrEmpty(password))
             {
-                txtPassword.Text = pass;
+                txtPassword.Text = password;
             }
         }
 
@@ -86,10 +86,10 @@ namespace Client.Windows.MyAccountSettings
         {
             // The password generator is reused for the secret key; an empty result keeps the
             // current key.
-            string pass = UIManager.ShowPasswordGenerator(true);
-            if (!String.IsNullOrEmpty(pass))
+            string secretKey = UIManager.ShowPasswordGenerator(true);
+            if (!String.IsNullOrEmpty(secretKey))
             {
-                txtSecretKey.Text = pass;
+                txtSecretKey.Text = secretKey;
             }
         }
 
