@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using BuilderHelper = Client.Helpers.BuilderHelper;
 using Gdk;
-using Client.Windows;
 
 namespace Client.Windows
 {
