@@ -55,7 +55,7 @@ namespace Client.Windows.MyAccountSettings
                     return null;
                 }
 
-                return storeCredential.GetValue(itr, 1) as Connection;
+                return storeCredential.GetValue(itr, COMBO_BOX_VALUE) as Connection;
             }
             set
             {
@@ -72,7 +72,7 @@ namespace Client.Windows.MyAccountSettings
                 {
                     // Matching uses reference equality, so a credential must be the same instance
                     // as the one in the store to be selected.
-                    if (storeCredential.GetValue(itr, 1) as Connection == value)
+                    if (storeCredential.GetValue(itr, COMBO_BOX_VALUE) as Connection == value)
                     {
                         cbCredential.SetActiveIter(itr);
                         return;
@@ -125,7 +125,7 @@ namespace Client.Windows.MyAccountSettings
                 return;
             }
 
-            CredentialMode mode = (CredentialMode)storeCredentialsMode.GetValue(itr, 1);
+            CredentialMode mode = (CredentialMode)storeCredentialsMode.GetValue(itr, COMBO_BOX_VALUE);
 
             // Linked mode needs a selected credential; nothing is written to the settings before.
             if (mode == CredentialMode.Linked && SelectedCredential == null)
