@@ -32,7 +32,7 @@ namespace Client.Windows.Options.ExcludedTypes
 
 		private readonly List<string> excludedList = new List<string>();
 
-		private readonly List<ExcludedTypeOptionsWindow.ExclusionItem> items = new List<ExcludedTypeOptionsWindow.ExclusionItem>();
+		private readonly List<ExclusionItem> items = new List<ExclusionItem>();
 
 		[Builder.ObjectAttribute]
 		private readonly Gtk.Image imgHeader;
@@ -54,7 +54,7 @@ namespace Client.Windows.Options.ExcludedTypes
 
 		private readonly IConnectionTypeDescriptor[] descriptors;
 
-		private readonly Daldevel.RemoteDesktopManager.ItemTypeEnum itemType;
+		private readonly ItemTypeEnum itemType;
 
 		public string[] ExcludedTypes
 		{
@@ -77,11 +77,11 @@ namespace Client.Windows.Options.ExcludedTypes
 			}
 		}
 
-		public ExcludedTypeOptionsWindow(IConnectionTypeDescriptor[] descriptors, Daldevel.RemoteDesktopManager.ItemTypeEnum itemType) : this(descriptors, itemType, BuilderHelper.CreateBuilder("Windows.Options.ExcludedTypes.ExcludedTypeOptionsWindow"))
+		public ExcludedTypeOptionsWindow(IConnectionTypeDescriptor[] descriptors, ItemTypeEnum itemType) : this(descriptors, itemType, BuilderHelper.CreateBuilder("Windows.Options.ExcludedTypes.ExcludedTypeOptionsWindow"))
 		{
 		}
 
-		private ExcludedTypeOptionsWindow(IConnectionTypeDescriptor[] descriptors, Daldevel.RemoteDesktopManager.ItemTypeEnum itemType, Builder builder) : base(builder.GetObject("MainWidget").Handle)
+		private ExcludedTypeOptionsWindow(IConnectionTypeDescriptor[] descriptors, ItemTypeEnum itemType, Builder builder) : base(builder.GetObject("MainWidget").Handle)
 		{
 			builder.Autoconnect(this);
 			BuilderHelper.Translate(this);
@@ -89,51 +89,49 @@ namespace Client.Windows.Options.ExcludedTypes
 			this.itemType = itemType;
 			switch (this.itemType)
 			{
-			case Daldevel.RemoteDesktopManager.ItemTypeEnum.Contact:
+			case ItemTypeEnum.Contact:
 			{
 				this.imgHeader.Pixbuf = ImageResources.RibbonContactLarge;
 				break;
 			}
-			case Daldevel.RemoteDesktopManager.ItemTypeEnum.CredentialEntry:
+			case ItemTypeEnum.CredentialEntry:
 			{
 				this.imgHeader.Pixbuf = ImageResources.RibbonCredentialsLarge;
 				break;
 			}
-			case Daldevel.RemoteDesktopManager.ItemTypeEnum.Document:
+			case ItemTypeEnum.Document:
 			{
 				this.imgHeader.Pixbuf = ImageResources.RibbonDocumentLarge;
 				break;
 			}
-			case Daldevel.RemoteDesktopManager.ItemTypeEnum.Group:
+			case ItemTypeEnum.Group:
 			{
 				this.imgHeader.Pixbuf = ImageResources.RibbonGroupLarge;
 				break;
 			}
-			case Daldevel.RemoteDesktopManager.ItemTypeEnum.DataEntry:
+			case ItemTypeEnum.DataEntry:
 			{
 				this.imgHeader.Pixbuf = ImageResources.RibbonDataEntryLarge;
 				break;
 			}
-			case Daldevel.RemoteDesktopManager.ItemTypeEnum.Tool:
+			case ItemTypeEnum.Tool:
 			{
 				this.imgHeader.Pixbuf = ImageResources.RibbonSessionToolLarge;
 				break;
 			}
-			case Daldevel.RemoteDesktopManager.ItemTypeEnum.VPN:
+			case ItemTypeEnum.VPN:
 			{
 				this.imgHeader.Pixbuf = ImageResources.RibbonVPNLarge;
 				break;
 			}
-			case Daldevel.RemoteDesktopManager.ItemTypeEnum.Sync:
+			case ItemTypeEnum.Sync:
 			{
 				this.imgHeader.Pixbuf = ImageResources.RibbonSyncLarge;
 				break;
 			}
 			}
-			// Column 4 drives the filter and column 2 the sort; these must match
-			// MODEL_VISIBLE_COLUMN_ID and MODEL_NAME_COLUMN_ID.
-			this.filteredModel.VisibleColumn = 4;
-			this.sortedModel.SetSortColumnId(2, SortType.Ascending);
+			this.filteredModel.VisibleColumn = MODEL_VISIBLE_COLUMN_ID;
+			this.sortedModel.SetSortColumnId(MODEL_NAME_COLUMN_ID, SortType.Ascending);
 			this.txtSearch.PlaceholderText = UIResources.mnuSearch;
 			// FillLists must run before LoadList, because LoadList copies items before clearing it
 			// and re-adding every row.
@@ -142,7 +140,7 @@ namespace Client.Windows.Options.ExcludedTypes
 			this.SelectFirstItem();
 		}
 
-		private void AddToList(ExcludedTypeOptionsWindow.ExclusionItem item)
+		private void AddToList(ExclusionItem item)
 		{
             items.Add(item);
             // The order of values must match the column constants; a new row always starts
@@ -154,7 +152,7 @@ namespace Client.Windows.Options.ExcludedTypes
 		/// The parameter shadows the field; the caller must pass a copy, since clearing this.items
 		/// would otherwise empty the array being added.
 		/// </summary>
-		private void LoadList(ExcludedTypeOptionsWindow.ExclusionItem[] items)
+		private void LoadList(ExclusionItem[] items)
 		{
 			if (this.items == null)
 			{
@@ -168,24 +166,23 @@ namespace Client.Windows.Options.ExcludedTypes
 			}
 		}
 
-		private void FillLists(List<ExcludedTypeOptionsWindow.ExclusionItem> source)
+		private void FillLists(List<ExclusionItem> list)
 		{
-			IConnectionTypeDescriptor[] descriptors = this.descriptors;
-			foreach (var c in descriptors)
+			foreach (var descriptor in this.descriptors)
 			{
 				// System types and unsupported types are never listed, so they can never be
 				// excluded here.
-				if (!c.IsSystem && c.IsSupported)
+				if (!descriptor.IsSystem && descriptor.IsSupported)
 				{
-					ExcludedTypeOptionsWindow.ExclusionItem exclusionItem = new ExcludedTypeOptionsWindow.ExclusionItem(c, TemplateManager.CreateDefaultTypeTemplate(c.TypeID, null, true, string.Empty, false));
-                    exclusionItem.SvgName = c.SvgName;
-                    exclusionItem.ImagePaletteType = c.ImagePaletteType;
-                    source.Add(exclusionItem);
+					ExclusionItem exclusionItem = new ExclusionItem(descriptor, TemplateManager.CreateDefaultTypeTemplate(descriptor.TypeID, null, true, string.Empty, false));
+                    exclusionItem.SvgName = descriptor.SvgName;
+                    exclusionItem.ImagePaletteType = descriptor.ImagePaletteType;
+                    list.Add(exclusionItem);
 				}
 			}
 		}
 
-		private bool IsExcluded(ExcludedTypeOptionsWindow.ExclusionItem item)
+		private bool IsExcluded(ExclusionItem item)
 		{
 			if (item == null)
 			{
@@ -209,8 +206,7 @@ namespace Client.Windows.Options.ExcludedTypes
             // filtered-out type keeps its state.
             storeTypeAvailability.Foreach((ITreeModel model, TreePath path, TreeIter iter) =>
             {
-                object obj = model.GetValue(iter, MODEL_ITEM_COLUMN_ID);
-                ExclusionItem exclusionItem = obj as ExclusionItem;
+                ExclusionItem exclusionItem = model.GetValue(iter, MODEL_ITEM_COLUMN_ID) as ExclusionItem;
                 if (exclusionItem == null)
                 {
                     return false;
@@ -254,7 +250,7 @@ namespace Client.Windows.Options.ExcludedTypes
 		/// Flips the checkbox for the row holding this exact item instance, then mirrors the change
 		/// in excludedList for the availability column.
 		/// </summary>
-		private void ModifyColumnCheckboxValue(int columnId, ExcludedTypeOptionsWindow.ExclusionItem item)
+		private void ModifyColumnCheckboxValue(int columnId, ExclusionItem item)
 		{
 			TreeIter iter;
             if (this.storeTypeAvailability.GetIterFirst(out iter))
@@ -263,8 +259,8 @@ namespace Client.Windows.Options.ExcludedTypes
                 {
                     if ((ExclusionItem)this.storeTypeAvailability.GetValue(iter, MODEL_ITEM_COLUMN_ID) == item)
                     {
-                        bool flag = (bool)this.storeTypeAvailability.GetValue(iter, columnId);
-                        this.storeTypeAvailability.SetValue(iter, columnId, !flag);
+                        bool isChecked = (bool)this.storeTypeAvailability.GetValue(iter, columnId);
+                        this.storeTypeAvailability.SetValue(iter, columnId, !isChecked);
                         break;
                     }
                 }
@@ -290,7 +286,7 @@ namespace Client.Windows.Options.ExcludedTypes
 		/// The toggle path refers to the sorted view, not the store, so paths are compared against
 		/// sortedModel. Returns null when no row matches.
 		/// </summary>
-		private ExcludedTypeOptionsWindow.ExclusionItem GetAssignmentFromTreeView(string path)
+		private ExclusionItem GetExclusionItemFromTreeView(string path)
 		{
 			TreeIter iter;
 			if (this.sortedModel.GetIterFirst(out iter))
@@ -299,7 +295,7 @@ namespace Client.Windows.Options.ExcludedTypes
 				{
 					if (this.sortedModel.GetPath(iter).ToString() == path)
 					{
-						return (ExcludedTypeOptionsWindow.ExclusionItem)this.sortedModel.GetValue(iter, MODEL_ITEM_COLUMN_ID);
+						return (ExclusionItem)this.sortedModel.GetValue(iter, MODEL_ITEM_COLUMN_ID);
 					}
 				}
 				while (this.sortedModel.IterNext(ref iter));
@@ -323,7 +319,7 @@ namespace Client.Windows.Options.ExcludedTypes
 
 		private void OnToggleAvailable(object sender, ToggledArgs args)
 		{
-            ExclusionItem exclusionItem = this.GetAssignmentFromTreeView(args.Path);
+            ExclusionItem exclusionItem = this.GetExclusionItemFromTreeView(args.Path);
             ModifyColumnCheckboxValue(MODEL_AVAILABLE_COLUMN_ID, exclusionItem);
         }
 
