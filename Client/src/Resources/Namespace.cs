@@ -1,2 +1,2 @@
-// The first commit imports this namespace; the texts it uses are in Daldevel.RemoteDesktopManager.Properties.
+// Some windows and views import this namespace; the texts they use are in Daldevel.RemoteDesktopManager.Properties.
 namespace Daldevel.Resources { }
