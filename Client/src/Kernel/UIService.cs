@@ -17,7 +17,7 @@ namespace Client.Kernel
             LibraryUIService.MasterKeyPromptHandler = ActionManager.PromptForMasterKey;
             LibraryUIService.ValidationMessageHandler = UIManager.ShowValidationMessage;
             LibraryUIService.ConfirmationMessageHandler = UIManager.ShowConfirmationMessage;
-            ActionService.BrowseCredentialsHandler = connections => ActionManager.BrowseCredentials(connections);
+            ActionService.BrowseCredentialsHandler = ActionManager.BrowseCredentials;
             LibraryUIService.ConnectionEditorHandler = ConnectionEditorWindow.Edit;
             LibraryUIService.PMProAccountEditorHandler = PMProAccountEditorWindow.Show;
             LibraryUIService.CyberArkMyAccountSettingsHandler = () =>
