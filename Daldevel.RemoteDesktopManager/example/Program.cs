@@ -44,20 +44,20 @@ namespace Example
             ftp.MetaInformation.Version = "1.0";
             PrivateConnectionManager.SaveConnectionContent(BaseConnectionDataSource.SerializeConnections(new[] { web, ftp }));
 
-            Console.WriteLine("private vault " + PrivateConnectionManager.PrivateDataSource.GetType().Name);
+            Console.WriteLine("Private vault " + PrivateConnectionManager.PrivateDataSource.GetType().Name);
             PrivateConnectionManager.Refresh();
             Print("  Connections", PrivateConnectionManager.Connections);
             Print("  ConnectionsWithMultiGroups", PrivateConnectionManager.ConnectionsWithMultiGroups);
             Print("  ConnectionWithSubConnections", PrivateConnectionManager.ConnectionWithSubConnections);
             Print("  ConnectionsNoMultiGroup", PrivateConnectionManager.ConnectionsNoMultiGroup());
 
-            Console.WriteLine("find \"" + name + "\"");
+            Console.WriteLine("Find \"" + name + "\"");
             foreach (var (id, type) in PrivateConnectionManager.FindConnectionIDByName(name).Results)
                 Console.WriteLine("  " + PrivateConnectionManager.Engine.FindConnection(id)?.Name + ": " + type);
             Console.WriteLine("  FindConnectionWithShortcut(child) = " + PrivateConnectionManager.FindConnectionWithShortcut(web.Children[0].ID)?.Name);
             Console.WriteLine("  Exists(web) = " + PrivateConnectionManager.Exists(web.ID) + ", IsPrivateConnection(key holder) = " + PrivateConnectionManager.IsPrivateConnection(keyHolder));
 
-            Console.WriteLine("content");
+            Console.WriteLine("Content");
             string cacheID = PrivateConnectionManager.GetPrivateConnectionCacheID();
             string content = PrivateConnectionManager.LoadConnectionContent(cacheID);
             Console.WriteLine("  cache id " + cacheID + ", entries " + BaseConnectionDataSource.DeserializeConnections(content).Length);
@@ -66,22 +66,22 @@ namespace Example
             Console.WriteLine("  after save: cache id " + PrivateConnectionManager.GetPrivateConnectionCacheID() + ", offline copy entries " + BaseConnectionDataSource.DeserializeConnections(OfflineManager.PrivateConnections).Length);
             PrivateConnectionManager.Refresh();
 
-            Console.WriteLine("state");
+            Console.WriteLine("State");
             UIService.ViewMode = ViewMode.PrivateVault;
             Console.WriteLine("  IsSupported " + PrivateConnectionManager.IsSupported() + ", IsCurrent " + PrivateConnectionManager.IsCurrent + ", IsReady " + PrivateConnectionManager.IsReady + ", IsReadOnly " + PrivateConnectionManager.IsReadOnly);
 
-            Console.WriteLine("private keys");
+            Console.WriteLine("Private keys");
             var privateWeb = PrivateConnectionManager.FindConnectionWithShortcut(web.ID);
             Console.WriteLine("  SupportPrivateKey web " + PrivateKeyManager.SupportPrivateKey(privateWeb) + ", ftp " + PrivateKeyManager.SupportPrivateKey(ftp));
             Console.WriteLine("  ResolvePrivateKey(web) = " + PrivateKeyManager.ResolvePrivateKey(privateWeb)?.PrivateKeyData);
             PrivateKeyManager.ApplyPrivateKey(privateWeb);
             Console.WriteLine("  applied: own key " + privateWeb.Terminal.PrivateKeyData + ", reference '" + privateWeb.PrivateKeyConnectionID + "'");
 
-            Console.WriteLine("search version \"" + version + "\"");
+            Console.WriteLine("Search version \"" + version + "\"");
             var search = new SearchVersionDescriptor { Text = version };
             Print("  found", PrivateConnectionManager.Connections.Where(search.IsMatch).ToArray());
 
-            Console.WriteLine("online drive private vault, with an old-style vault to migrate");
+            Console.WriteLine("Online drive private vault, with an old-style vault to migrate");
             File.WriteAllText(Path.Combine(ApplicationManager.DataFolder, "PrivateVault.xml"), BaseConnectionDataSource.SerializeConnections(new[] { new Connection { Name = "Old entry" } }));
             CloudSignIn.CompleteSignIn("example@localhost");
             RDMOManager.Login();
@@ -92,7 +92,7 @@ namespace Example
             Print("  Connections", PrivateConnectionManager.Connections);
             Console.WriteLine("  drive files: " + string.Join(", ", CloudDrive.GetFileNames(RDMOManager.LoggedUserName)) + "; old vault left: " + File.Exists(Path.Combine(ApplicationManager.DataFolder, "PrivateVault.xml")));
 
-            Console.WriteLine("offline");
+            Console.WriteLine("Offline");
             dataSource.IsOffline = true;
             PrivateConnectionManager.Refresh();
             Print("  Connections", PrivateConnectionManager.Connections);
