@@ -53,12 +53,12 @@ namespace Client.Windows
             lblAccount.Visible = RDMOManager.IsLogged;
             lblAccount.Text = RDMOManager.LoggedUserName ?? string.Empty;
 
-            imgCloudCheck.Pixbuf = RDMOManager.IsLogged ? (Gdk.Pixbuf) ImageResources.StatusSuccessSmall : (Gdk.Pixbuf) ImageResources.StatusFailSmall;
+            imgCloudCheck.Pixbuf = RDMOManager.IsLogged ? ImageResources.StatusSuccessSmall : ImageResources.StatusFailSmall;
             // A name can be picked only while signed in and while the backup is not expired.
             butSelectBackupName.Sensitive = RDMOManager.IsLogged && !BackupManager.IsExpired;
             // The settings check reflects only whether a name is entered; it does not verify the
             // name against the service.
-            imgSettingsCheck.Pixbuf = !string.IsNullOrEmpty(txtBackupName.Text) ? (Gdk.Pixbuf) ImageResources.StatusSuccessSmall : (Gdk.Pixbuf) ImageResources.StatusFailSmall;
+            imgSettingsCheck.Pixbuf = !string.IsNullOrEmpty(txtBackupName.Text) ? ImageResources.StatusSuccessSmall : ImageResources.StatusFailSmall;
         }
 
         private void OnLogin(object sender, EventArgs args)
